@@ -1,0 +1,7 @@
+namespace RenveBex.Torque.Core
+{
+    public class ResourceManager
+    {
+        private TorqueObject _resources;
+    }
+}
