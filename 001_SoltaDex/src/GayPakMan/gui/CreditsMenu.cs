@@ -12,7 +12,6 @@ namespace GayPakMan.gui
     using System.Collections.Generic;
     using RenveBex.Torque.Core;
     using RenveBex.Torque.GameUtil;
-    using RenveBex.Torque.Math;
     using RenveBex.Torque.Sim;
     using RenveBex.Torque.T2D;
     using RenveBex.Torque.Util;

@@ -7,9 +7,7 @@
  * access builds a fresh controller with a new input map.
  */
 using RenveBex.Torque.Core;
-using RenveBex.Torque.Debug;
 using RenveBex.Torque.MathUtil;
-using RenveBex.Torque.Serialization;
 using RenveBex.Torque.GUI;
 using RenveBex.Torque.Sim;
 using RenveBex.Torque.T2D;

@@ -8,10 +8,8 @@ namespace GayPakMan.gui
     using RenveBex.Torque.MathUtil;
     using RenveBex.Torque.Sim;
     using RenveBex.Torque.T2D;
-    using RenveBex.Torque.T2D.Physics;
     using RenveBex.Torque.SceneGraph;
     using RenveBex.Torque.Platform;
-    using Project;
     using TalbeRix.Menu;
     using TalbeRix.GUI;
     using SoltaDex.Globals;

@@ -21,6 +21,7 @@ namespace Lordato.Music
         {
             _musicPlayer = new MusicPlayer();
             _musicThread = new Thread(_musicPlayer.PlayMusic);
+            _musicThread.IsBackground = true;
             _musicThread.Start();
         }
 

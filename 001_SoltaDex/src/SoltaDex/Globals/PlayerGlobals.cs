@@ -2,7 +2,6 @@
  * Declares an empty internal class with no members or behavior.
  */
 using RenveBex.Torque.T2D;
-using RenveBex.Torque.TLK;
 using RenveBex.Torque.XNA;
 using RenveBex.Torque.Core;
 using RenveBex.Torque.MathUtil;

@@ -13,8 +13,6 @@ namespace SoltaDex.ghosts
     using RenveBex.Torque.Sim;
     using RenveBex.Torque.T2D;
     using RenveBex.Torque.GameUtil;
-    using RenveBex.Torque.Rendering;
-    using RenveBex.Torque.Math;
     using RenveBex.Torque.Materials;
     using RenveBex.Torque.Util;
     using Microsoft.Xna.Framework;

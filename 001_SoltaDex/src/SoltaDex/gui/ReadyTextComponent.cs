@@ -8,10 +8,8 @@ namespace SoltaDex.gui
     using RenveBex.Torque.MathUtil;
     using RenveBex.Torque.Sim;
     using RenveBex.Torque.T2D;
-    using RenveBex.Torque.T2D.Physics;
     using RenveBex.Torque.SceneGraph;
     using RenveBex.Torque.Platform;
-    using Project;
 
     using SoltaDex.Globals;
     #endregion
@@ -94,7 +92,7 @@ namespace SoltaDex.gui
 
         public void getReadyDied()
         {
-            if (Globals.Globals.LivesRemaining <= 1) return;
+            if (Globals.LivesRemaining <= 1) return;
 
             readyRemaining = 2;
             deleteRemaining = 5;

@@ -7,11 +7,9 @@
 using System;
 using System.Collections.Generic;
 using RenveBex.Torque.T2D;
-using RenveBex.Torque.TLK;
 using RenveBex.Torque.XNA;
 using RenveBex.Torque.Core;
 using RenveBex.Torque.MathUtil;
-using RenveBex.Torque.Serialization;
 using RenveBex.Torque.Util;
 using RenveBex.Torque.Sim;
 using TalbeRix.GUI;

@@ -6,7 +6,6 @@
  */
 using System.Collections.Generic;
 using RenveBex.Torque.T2D;
-using RenveBex.Torque.TLK;
 using RenveBex.Torque.XNA;
 using RenveBex.Torque.Core;
 using RenveBex.Torque.MathUtil;

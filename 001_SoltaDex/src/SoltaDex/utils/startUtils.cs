@@ -8,9 +8,7 @@
  */
 using System;
 using RenveBex.Torque.Core;
-using RenveBex.Torque.Debug;
 using RenveBex.Torque.MathUtil;
-using RenveBex.Torque.Serialization;
 using RenveBex.Torque.GUI;
 using RenveBex.Torque.Sim;
 using RenveBex.Torque.T2D;

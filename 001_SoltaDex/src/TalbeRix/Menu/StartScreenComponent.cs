@@ -14,7 +14,6 @@ using RenveBex.Torque.Platform;
 using RenveBex.Torque.Storage;
 
 using Microsoft.Xna.Framework.GamerServices;
-using RenveBex.Torque.PhysicsManager;                                                                   
 
 
 namespace TalbeRix.Menu

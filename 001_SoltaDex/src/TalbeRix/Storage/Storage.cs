@@ -12,8 +12,6 @@ namespace TalbeRix.Storage
     using RenveBex.Torque.Core;
     using RenveBex.Torque.GameUtil;
     using RenveBex.Torque.Materials;
-    using RenveBex.Torque.Math;
-    using RenveBex.Torque.Rendering;
     using RenveBex.Torque.Sim;
     using RenveBex.Torque.T2D;
     using RenveBex.Torque.Storage;
