@@ -151,7 +151,7 @@ namespace RenveBex.Torque.Storage
     /// <summary>
     /// The storage device: a folder under the setting SOLTADEX_STORAGE (by default the user's local
     /// data folder) named after the storage name. Choosing it makes storage valid and raises
-    /// "DeviceNameSet".
+    /// "DeviceNameSet"; a folder that can't be made leaves storage as it was, as a declined device.
     /// </summary>
     public class StorageManager
     {
@@ -175,8 +175,14 @@ namespace RenveBex.Torque.Storage
             string root = Environment.GetEnvironmentVariable("SOLTADEX_STORAGE");
             if (string.IsNullOrEmpty(root))
                 root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
-            _folder = Path.Combine(root, name);
-            Directory.CreateDirectory(_folder);
+            try
+            {
+                _folder = Directory.CreateDirectory(Path.Combine(root, name)).FullName;
+            }
+            catch (IOException)
+            {
+                return;
+            }
             EventRouter.Instance.update("DeviceNameSet");
         }
 

@@ -52,7 +52,7 @@ namespace SoltaDex.Tests
         }
 
         /// <summary>A new Game1 after a reset of shared state; its first frame runs BeginRun.</summary>
-        public static void StartGame()
+        public static void StartGame(bool keepStorage = false)
         {
             if (_game != null)
             {
@@ -61,7 +61,8 @@ namespace SoltaDex.Tests
                 _game.Dispose();
             }
             ResetSharedState();
-            StorageRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "soltadex-tests-" + Guid.NewGuid().ToString("N"));
+            if (!keepStorage)
+                StorageRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "soltadex-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("SOLTADEX_STORAGE", StorageRoot);
             _game = new Game1();
             _game.RunOneFrame();
@@ -90,6 +91,12 @@ namespace SoltaDex.Tests
         static void ResetSingleton(Type type)
         {
             SetStatic(type, "_instance", null);
+        }
+
+        /// <summary>The storage device as a fresh start finds it: not chosen yet.</summary>
+        public static void ResetStorage()
+        {
+            ResetSingleton(typeof(RenveBex.Torque.Storage.StorageManager));
         }
 
         /// <summary>Puts the test-only paid switch of the billing stand-in on.</summary>

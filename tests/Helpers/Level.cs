@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using RenveBex.Torque.Core;
@@ -28,6 +29,14 @@ namespace SoltaDex.Tests
         public static readonly int[] Rows = { 4, 8, 20, 26, 32 };
         public static readonly int[] Columns = { 1, 6, 21, 26 };
         public static readonly Point[] Specials = { new Point(1, 8), new Point(26, 8), new Point(1, 26), new Point(26, 26) };
+
+        public static readonly Vector2 ReadyTextSize = new Vector2(5, 1), ReadyBackgroundSize = new Vector2(8, 2), InstructionsSize = new Vector2(10, 2);
+
+        /// <summary>The registered clones of the template of that size.</summary>
+        public static int Clones(Vector2 size)
+        {
+            return TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Count(o => o.Size == size && !o.IsTemplate);
+        }
 
         public T2DTileLayer Maze, Food;
         public T2DAnimatedSprite Player, Bonus;
@@ -59,7 +68,12 @@ namespace SoltaDex.Tests
 
         public static T Template<T>(string name, params TorqueComponent[] components) where T : T2DSceneObject, new()
         {
-            T obj = Make<T>(name, Vector2.Zero, new Vector2(1, 1), components);
+            return Template<T>(name, Vector2.One, components);
+        }
+
+        public static T Template<T>(string name, Vector2 size, params TorqueComponent[] components) where T : T2DSceneObject, new()
+        {
+            T obj = Make<T>(name, Vector2.Zero, size, components);
             obj.IsTemplate = true;
             TorqueObjectDatabase.Instance.Register(obj);
             return obj;
@@ -140,10 +154,10 @@ namespace SoltaDex.Tests
             for (int i = 0; i < 5; i++)
                 level.Lives.Add(Register(Make<T2DSceneObject>("life" + i, At(1 + 2 * i, 34), Vector2.One, new LifeComponent())));
             Register(Make<T2DSceneObject>("ready", At(14, 20), new Vector2(6, 1), new ReadyTextComponent {
-                ReadyText = Template<T2DSceneObject>("readyTextTemplate"), ReadyBackground = Template<T2DSceneObject>("readyBackgroundTemplate") }));
+                ReadyText = Template<T2DSceneObject>("readyTextTemplate", ReadyTextSize), ReadyBackground = Template<T2DSceneObject>("readyBackgroundTemplate", ReadyBackgroundSize) }));
 
             level.Title = Register(Make<T2DSceneObject>("title", new Vector2(14, 10), new Vector2(20, 4),
-                new StartScreenComponent { StartInstructions = Template<T2DSceneObject>("startInstructionsTemplate") }));
+                new StartScreenComponent { StartInstructions = Template<T2DSceneObject>("startInstructionsTemplate", InstructionsSize) }));
             return level;
         }
 

@@ -471,6 +471,7 @@ namespace TalbeRix.Menu
             this._startInstructions.MarkForDelete = true;
             this.SceneObject.Visible = false;
             ProcessList.Instance.IsPaused = false;
+            EventRouter.Instance.update(SoltaDex.gui.ReadyTextComponent.NewGame);
 
         }
         private void onPressX()
