@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -135,7 +136,7 @@ namespace SoltaDex.Tests
             {
                 Level level = Play();
                 OutOfReach(level);
-                var pellets = Enumerable.Range(0, 28 * 36).Select(i => new Point(i % 28, i / 28)).Where(p => Level.Cell(p.X, p.Y) == '.').ToList();
+                var pellets = Pellets();
                 foreach (Point p in pellets.Take(254 - 210))
                     FoodOrganizer.Instance.checkFood(p.X, p.Y);
                 GameHost.Tick(1f);
@@ -188,6 +189,64 @@ namespace SoltaDex.Tests
                     TickUntil(() => gc.CurrentTile != null && gc.CurrentTile.GridPosition.X == 6 && gc.CurrentTile.GridPosition.Y == 14, 3f);
                     Assert.Equal(next, new Point(gc.TargetTile.GridPosition.X, gc.TargetTile.GridPosition.Y));
                 }
+            });
+        }
+
+        /// <summary>The legal turn at (6, 14), coming from the right, nearest to the target.</summary>
+        static Point Nearest(Vector2 target)
+        {
+            return new[] { new Point(5, 14), new Point(6, 13), new Point(6, 15) }
+                .OrderBy(p => Vector2.Distance(new Vector2(p.X, p.Y), target)).First();
+        }
+
+        static Point AtJunction(Level level, B behavior, out Vector2 blinky)
+        {
+            ghostComponent gc = Ghost(level, behavior);
+            TickUntil(() => gc.CurrentTile != null && gc.CurrentTile.GridPosition.X == 6 && gc.CurrentTile.GridPosition.Y == 14, 4f);
+            blinky = new Vector2(ghostComponent.BlinkysTile.GridPosition.X, ghostComponent.BlinkysTile.GridPosition.Y);
+            return new Point(gc.TargetTile.GridPosition.X, gc.TargetTile.GridPosition.Y);
+        }
+
+        static List<Point> Pellets()
+        {
+            return Enumerable.Range(0, 28 * 36).Select(i => new Point(i % 28, i / 28)).Where(p => Level.Cell(p.X, p.Y) == '.').ToList();
+        }
+
+        [Fact]
+        public void ShyReflectsTheAggroTileAndNearFoolishHeadsForItsCorner()
+        {
+            GameHost.Run(game =>
+            {
+                Level level = Play();
+                level.Player.Position = Level.At(0, 10);
+                level.Player.Rotation = 0f;
+                foreach (Point p in Pellets().Take(105))
+                    FoodOrganizer.Instance.checkFood(p.X, p.Y);
+
+                Vector2 blinky;
+                Point shy = AtJunction(level, B.Shy, out blinky);
+                Vector2 ahead = new Vector2(0 + 2, 10);
+                Assert.Equal(Nearest(blinky + 2 * (ahead - blinky)), shy);
+                Assert.NotEqual(Nearest(new Vector2(0, 10)), shy);
+
+                Assert.Equal(Nearest(new Vector2(0, 37)), AtJunction(level, B.Foolish, out blinky));
+                Assert.NotEqual(Nearest(blinky), Nearest(new Vector2(0, 37)));
+            });
+        }
+
+        [Fact]
+        public void FarFoolishFollowsTheAggroGhostsTile()
+        {
+            GameHost.Run(game =>
+            {
+                Level level = Play();
+                level.Player.Position = Level.At(27, 3);
+                foreach (Point p in Pellets().Take(105))
+                    FoodOrganizer.Instance.checkFood(p.X, p.Y);
+                Vector2 blinky;
+                Point foolish = AtJunction(level, B.Foolish, out blinky);
+                Assert.Equal(Nearest(blinky), foolish);
+                Assert.NotEqual(Nearest(new Vector2(0, 37)), foolish);
             });
         }
 

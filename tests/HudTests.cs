@@ -240,6 +240,15 @@ namespace SoltaDex.Tests
                 GameHost.Tick(3f);
                 Assert.Equal(0, Level.Clones(Level.ReadyTextSize));
                 Assert.Equal(0, Level.Clones(Level.ReadyBackgroundSize));
+
+                Menus.Build();
+                Level.PressKeys(Keys.M);
+                GameHost.Tick(2.1f);
+                Assert.Equal(1, Level.Clones(Level.ReadyTextSize));
+                Level.PressPad(0, Microsoft.Xna.Framework.Input.Buttons.Start);
+                GameHost.Tick(1f / 60f);
+                Assert.Equal(0, Level.Clones(Level.ReadyTextSize));
+                Assert.Equal(0, Level.Clones(Level.ReadyBackgroundSize));
             });
         }
     }

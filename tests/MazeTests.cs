@@ -29,7 +29,8 @@ namespace SoltaDex.Tests
             {
                 Level.Build();
                 Assert.Equal(Pellets, FoodOrganizer.Instance.FoodCount());
-                Assert.Equal(4, RenveBex.Torque.Core.TorqueObjectDatabase.Instance.FindObjects<RenveBex.Torque.T2D.T2DStaticSprite>().Count(s => s.Position == Level.At(1, 8) || s.Position == Level.At(26, 26)) * 2);
+                var specials = RenveBex.Torque.Core.TorqueObjectDatabase.Instance.FindObjects<RenveBex.Torque.T2D.T2DStaticSprite>().Where(s => !s.IsTemplate).Select(s => s.Position);
+                Assert.Equal(Level.Specials.Select(p => Level.At(p.X, p.Y)).OrderBy(v => v.X).ThenBy(v => v.Y), specials.OrderBy(v => v.X).ThenBy(v => v.Y));
                 Assert.True(entireMap.Instance.isLegalSquare(0, 14));
                 Assert.True(entireMap.Instance.isLegalSquare(1, 26));
                 Assert.False(entireMap.Instance.isLegalSquare(13, 25));

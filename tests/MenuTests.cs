@@ -166,6 +166,10 @@ namespace SoltaDex.Tests
                 Assert.True(Menus.Highlighted(Menus.Label("Sound")));
                 Assert.Same(MainMenu.Instance, MenuController.Instance.Controllable);
                 Assert.True(ProcessList.Instance.IsPaused);
+
+                Menus.Press(Buttons.B);
+                Assert.False(ProcessList.Instance.IsPaused);
+                Assert.Empty(Menus.Labels());
             });
         }
 

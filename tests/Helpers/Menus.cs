@@ -13,8 +13,6 @@ namespace SoltaDex.Tests
     /// <summary>The pause menu and its submenus as the scene makes them, in the GUI camera's area.</summary>
     public static class Menus
     {
-        static int _row;
-
         static T2DSceneObject Option(string name)
         {
             return Level.Template<T2DSceneObject>(name, new Vector2(20, 3), new GUIViewTextElement { OurSample = GUIViewTextElement.LongestTextSample.TheQuickBrownFox, Text = name });
