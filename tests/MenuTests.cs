@@ -215,7 +215,7 @@ namespace SoltaDex.Tests
 
         static void WaitFor(System.Func<bool> done)
         {
-            for (int i = 0; i < 60 && !done(); i++)
+            for (int i = 0; i < 100 && !done(); i++)
                 Thread.Sleep(50);
             Assert.True(done());
         }

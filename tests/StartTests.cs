@@ -41,6 +41,7 @@ namespace SoltaDex.Tests
                 }
                 Assert.Equal("WhoLikesToParty", playing.Name);
                 Assert.True(playing.IsPlaying);
+                Assert.True(GameHost.Field<Thread>(Lordato.Music.MusicManager.Instance, "_musicThread").IsBackground, "the music thread would outlive the window");
             });
         }
     }

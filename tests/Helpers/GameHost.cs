@@ -54,13 +54,14 @@ namespace SoltaDex.Tests
         /// <summary>A new Game1 after a reset of shared state; its first frame runs BeginRun.</summary>
         public static void StartGame(bool keepStorage = false)
         {
+            // Shared state goes first, so the music thread finds no sound group while the old game goes.
+            ResetSharedState();
             if (_game != null)
             {
                 if (_game.gameOver)
                     ResetSingleton(typeof(Lordato.Music.MusicManager));
                 _game.Dispose();
             }
-            ResetSharedState();
             if (!keepStorage)
                 StorageRoot = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "soltadex-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("SOLTADEX_STORAGE", StorageRoot);
