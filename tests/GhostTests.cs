@@ -277,6 +277,31 @@ namespace SoltaDex.Tests
         }
 
         [Fact]
+        public void GhostsSlowInTheTunnelSpeedUpInElroyAndGoBackWhenTheLevelIsBeaten()
+        {
+            GameHost.Run(game =>
+            {
+                Level level = Play();
+                level.Player.Position = Level.At(0, 14);
+                GameHost.Tick(0.2f);
+                Assert.Equal(18f * 0.75f, level.Ghosts[B.Aggro].Physics.Velocity.Length(), 3);
+                Globals.Globals.FirstElroy = true;
+                GameHost.Tick(1f / 60f);
+                Assert.Equal(18f * 0.8f, level.Ghosts[B.Aggro].Physics.Velocity.Length(), 3);
+                Assert.Equal(18f * 0.75f, level.Ghosts[B.Tricky].Physics.Velocity.Length(), 3);
+                TickUntil(() => level.Ghosts[B.Aggro].Position.X < 5f, 2f);
+                Assert.Equal(18f * 0.4f, level.Ghosts[B.Aggro].Physics.Velocity.Length(), 3);
+
+                Level.PressKeys(Keys.M);
+                Assert.Equal(new Vector2(14, 14.5f), level.Ghosts[B.Aggro].Position);
+                Assert.Equal(new Vector2(14, 17.5f), level.Ghosts[B.Tricky].Position);
+                Assert.Equal("LevelBeatState", State(level, B.Aggro));
+                GameHost.Tick(5.1f);
+                Assert.Equal("RedAggroScatterState", State(level, B.Aggro));
+            });
+        }
+
+        [Fact]
         public void LastLifeEndsTheGameAndRecordsTheScore()
         {
             GameHost.Run(game =>

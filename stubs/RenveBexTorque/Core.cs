@@ -106,8 +106,6 @@ namespace RenveBex.Torque.Core
         public void AddComponent(TorqueComponent component)
         {
             _components.Add(component);
-            if (_owner.IsRegistered && !_owner.IsTemplate && !component._Register(_owner))
-                _components.Remove(component);
         }
 
         public T FindComponent<T>() where T : class

@@ -66,6 +66,7 @@ namespace RenveBex.Torque.Sim
             foreach (int stick in Moves.Select(b => b.Stick).Distinct())
             {
                 Vector2 value = Vector2.Zero;
+                // pointrotrel turns a pointer's rotation, which nothing here reads; it sets no stick.
                 foreach (Binding b in Moves.Where(m => m.Stick == stick && m.Type != MoveMapTypes.pointrotrel))
                 {
                     InputDevice device = devices[b.Device];
