@@ -207,7 +207,7 @@ namespace SoltaDex.Tests
         }
 
         [Fact]
-        public void BonusFruitIsTheNewLevelsAfterReset()
+        public void BonusFruitAndTimingsAreTheNewLevelsAfterReset()
         {
             GameHost.Run(game =>
             {
@@ -217,6 +217,10 @@ namespace SoltaDex.Tests
                 Level.PressKeys(Keys.M);
                 Assert.Equal(2, Globals.Globals.CurrentLevel);
                 Assert.Equal(ghostComponent.Foods.Strawberry, GameHost.Field<ghostComponent.Foods>(bonusPoints.Instance, "_currentFood"));
+                Globals.Globals.CurrentLevel = 6;
+                Level.PressKeys(Keys.M);
+                Assert.Equal(ghostComponent.Foods.Grapes, GameHost.Field<ghostComponent.Foods>(bonusPoints.Instance, "_currentFood"));
+                Assert.Equal(2f, ghostComponent.getDefinition().FrightTime);
             });
         }
 

@@ -100,10 +100,10 @@ namespace SoltaDex.ghosts
 		protected static List<levelScatterDefinition> Levels = new List<levelScatterDefinition>();
 		public static levelScatterDefinition getDefinition()
 		{
-			if(Globals.Globals.CurrentLevel<5)
+			if(Globals.Globals.CurrentLevel<21)
 				return Levels[Globals.Globals.CurrentLevel-1];
 			else
-				return Levels[4];
+				return Levels[20];
 		}
 		public static levelScatterDefinition getDefinition(int num)
 		{
