@@ -136,7 +136,7 @@ namespace SoltaDex.Tests
             {
                 Level level = Play();
                 OutOfReach(level);
-                var pellets = Pellets();
+                var pellets = Level.Pellets();
                 foreach (Point p in pellets.Take(254 - 210))
                     FoodOrganizer.Instance.checkFood(p.X, p.Y);
                 GameHost.Tick(1f);
@@ -207,11 +207,6 @@ namespace SoltaDex.Tests
             return new Point(gc.TargetTile.GridPosition.X, gc.TargetTile.GridPosition.Y);
         }
 
-        static List<Point> Pellets()
-        {
-            return Enumerable.Range(0, 28 * 36).Select(i => new Point(i % 28, i / 28)).Where(p => Level.Cell(p.X, p.Y) == '.').ToList();
-        }
-
         [Fact]
         public void ShyReflectsTheAggroTileAndNearFoolishHeadsForItsCorner()
         {
@@ -220,7 +215,7 @@ namespace SoltaDex.Tests
                 Level level = Play();
                 level.Player.Position = Level.At(0, 10);
                 level.Player.Rotation = 0f;
-                foreach (Point p in Pellets().Take(105))
+                foreach (Point p in Level.Pellets().Take(105))
                     FoodOrganizer.Instance.checkFood(p.X, p.Y);
 
                 Vector2 blinky;
@@ -241,7 +236,7 @@ namespace SoltaDex.Tests
             {
                 Level level = Play();
                 level.Player.Position = Level.At(27, 3);
-                foreach (Point p in Pellets().Take(105))
+                foreach (Point p in Level.Pellets().Take(105))
                     FoodOrganizer.Instance.checkFood(p.X, p.Y);
                 Vector2 blinky;
                 Point foolish = AtJunction(level, B.Foolish, out blinky);

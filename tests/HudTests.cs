@@ -181,7 +181,7 @@ namespace SoltaDex.Tests
                 Assert.False(marker.Visible);
                 level.StartOnPad(0);
                 GameHost.Tick(0.25f);
-                var pellets = Enumerable.Range(0, 28 * 36).Select(i => new Point(i % 28, i / 28)).Where(p => Level.Cell(p.X, p.Y) == '.' && p.Y < 20).ToList();
+                var pellets = Level.Pellets().Where(p => p.Y < 20).ToList();
                 foreach (Point p in pellets.Take(254 - 170))
                     FoodOrganizer.Instance.checkFood(p.X, p.Y);
                 GameHost.Tick(1f / 60f);

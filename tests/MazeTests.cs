@@ -67,10 +67,8 @@ namespace SoltaDex.Tests
             GameHost.Run(game =>
             {
                 Level level = Play();
-                for (int x = 0; x < 28; x++)
-                    for (int y = 0; y < 36; y++)
-                        if (Level.Cell(x, y) == '.' && !(x == 12 && y == 26))
-                            FoodOrganizer.Instance.checkFood(x, y);
+                foreach (Point p in Level.Pellets().Where(p => p != new Point(12, 26)))
+                    FoodOrganizer.Instance.checkFood(p.X, p.Y);
                 foreach (Point p in Level.Specials)
                     FoodOrganizer.Instance.checkSpecial(p.X, p.Y);
                 Assert.Equal(1, FoodOrganizer.Instance.FoodCount());
@@ -180,7 +178,7 @@ namespace SoltaDex.Tests
             GameHost.Run(game =>
             {
                 Level.Build();
-                var pellets = Enumerable.Range(0, 28 * 36).Select(i => new Point(i % 28, i / 28)).Where(p => Level.Cell(p.X, p.Y) == '.').ToList();
+                var pellets = Level.Pellets();
                 foreach (Point p in pellets.Take(Pellets - 20))
                     FoodOrganizer.Instance.checkFood(p.X, p.Y);
                 Assert.False(Globals.Globals.FirstElroy);

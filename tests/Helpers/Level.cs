@@ -56,6 +56,12 @@ namespace SoltaDex.Tests
             return row || column ? '.' : '#';
         }
 
+        /// <summary>The pellet tiles, row by row.</summary>
+        public static List<Point> Pellets()
+        {
+            return Enumerable.Range(0, 28 * 36).Select(i => new Point(i % 28, i / 28)).Where(p => Cell(p.X, p.Y) == '.').ToList();
+        }
+
         public static Vector2 At(float x, float y) { return new Vector2(x + 0.5f, y + 0.5f); }
 
         public static T Make<T>(string name, Vector2 position, Vector2 size, params TorqueComponent[] components) where T : T2DSceneObject, new()
