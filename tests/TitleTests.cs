@@ -93,7 +93,6 @@ namespace SoltaDex.Tests
             {
                 GameHost.SetPaid();
                 Level level = Level.Build();
-                Level.PressPad(0, Buttons.B);
                 Code(Konami);
                 level.StartOnPad(0);
                 Level.PressPad(0, Buttons.B);

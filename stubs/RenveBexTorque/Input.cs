@@ -234,25 +234,20 @@ namespace RenveBex.Torque.Platform
             }
         }
 
+        static readonly Dictionary<GamePadObjects, Buttons> ButtonOf = new Dictionary<GamePadObjects, Buttons>
+        {
+            { GamePadObjects.Up, Buttons.DPadUp }, { GamePadObjects.Down, Buttons.DPadDown },
+            { GamePadObjects.Left, Buttons.DPadLeft }, { GamePadObjects.Right, Buttons.DPadRight },
+            { GamePadObjects.Start, Buttons.Start }, { GamePadObjects.Back, Buttons.Back },
+            { GamePadObjects.LeftShoulder, Buttons.LeftShoulder }, { GamePadObjects.RightShoulder, Buttons.RightShoulder },
+            { GamePadObjects.A, Buttons.A }, { GamePadObjects.BigButton, Buttons.BigButton },
+            { GamePadObjects.B, Buttons.B }, { GamePadObjects.X, Buttons.X }, { GamePadObjects.Y, Buttons.Y }
+        };
+
         static bool Pressed(GamePadState state, int id)
         {
-            switch ((GamePadObjects)id)
-            {
-                case GamePadObjects.Up: return state.DPad.Up == ButtonState.Pressed;
-                case GamePadObjects.Down: return state.DPad.Down == ButtonState.Pressed;
-                case GamePadObjects.Left: return state.DPad.Left == ButtonState.Pressed;
-                case GamePadObjects.Right: return state.DPad.Right == ButtonState.Pressed;
-                case GamePadObjects.Start: return state.Buttons.Start == ButtonState.Pressed;
-                case GamePadObjects.Back: return state.Buttons.Back == ButtonState.Pressed;
-                case GamePadObjects.LeftShoulder: return state.Buttons.LeftShoulder == ButtonState.Pressed;
-                case GamePadObjects.RightShoulder: return state.Buttons.RightShoulder == ButtonState.Pressed;
-                case GamePadObjects.A: return state.Buttons.A == ButtonState.Pressed;
-                case GamePadObjects.BigButton: return state.Buttons.BigButton == ButtonState.Pressed;
-                case GamePadObjects.B: return state.Buttons.B == ButtonState.Pressed;
-                case GamePadObjects.X: return state.Buttons.X == ButtonState.Pressed;
-                case GamePadObjects.Y: return state.Buttons.Y == ButtonState.Pressed;
-                default: return false;
-            }
+            Buttons button;
+            return ButtonOf.TryGetValue((GamePadObjects)id, out button) && state.IsButtonDown(button);
         }
     }
 
