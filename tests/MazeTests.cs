@@ -141,7 +141,10 @@ namespace SoltaDex.Tests
             GameHost.Run(game =>
             {
                 Level level = Play();
-                Level.StickPad(0, new Vector2(-1, 0));
+                Level.StickPad(0, new Vector2(-0.2f, 0));
+                GameHost.Tick(0.1f);
+                Assert.Equal(Vector2.Zero, level.Player.Physics.Velocity);
+                Level.StickPad(0, new Vector2(-0.6f, 0));
                 GameHost.Tick(0.1f);
                 Level.StickPad(0, Vector2.Zero);
                 GameHost.Tick(0.2f);
@@ -214,6 +217,11 @@ namespace SoltaDex.Tests
                 ghostComponent.FrightTime = 0f;
                 GameHost.Tick(1f / 60f);
                 Assert.Equal(18f * 0.8f, level.Player.Physics.Velocity.Length(), 3);
+
+                Globals.Globals.CurrentLevel = 6;
+                level.Player.Position = Level.At(20, 26);
+                GameHost.Tick(0.2f);
+                Assert.Equal(18f * 0.87f, level.Player.Physics.Velocity.Length(), 3);
             });
         }
 

@@ -44,7 +44,8 @@ namespace RenveBex.Torque.Sim
 
         public void BindMove(int device, int id, MoveMapTypes type, int stick)
         {
-            if (device >= 0)
+            // A binding repeated with the same device, id and type counts once.
+            if (device >= 0 && !Moves.Exists(b => b.Device == device && b.Id == id && b.Type == type && b.Stick == stick))
                 Moves.Add(new Binding { Device = device, Id = id, Type = type, Stick = stick });
         }
 

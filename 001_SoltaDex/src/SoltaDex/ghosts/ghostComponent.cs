@@ -83,6 +83,7 @@ namespace SoltaDex.ghosts
 				obj.Elroy1DotsLeft=Elroy1DotsLeft;
 				obj.Elroy2DotsLeft=Elroy2DotsLeft;
 				obj.PacManSpeed=PacManSpeed;
+				obj.PacDotSpeed=PacDotSpeed;
 				obj.GhostSpeed=GhostSpeed;
 				obj.GhostTunnelSpeed=GhostTunnelSpeed;
 				obj.ElroySpeed=ElroySpeed;
