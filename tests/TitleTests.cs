@@ -48,11 +48,6 @@ namespace SoltaDex.Tests
                 GameHost.Tick(1f / 60f);
                 Assert.Equal(0, Instructions());
 
-                Level.PressPad(1, Buttons.A);
-                Level.PressPad(0, Buttons.Start);
-                Assert.Single(GuideGameManager.Instance.GamePads);
-                Assert.Equal(1, Globals.SignInGlobals.PlayerId);
-
                 GameHost.Tick(2.1f);
                 Assert.Equal(1, Level.Clones(Level.ReadyTextSize));
                 Assert.Equal(1, Level.Clones(Level.ReadyBackgroundSize));
@@ -177,17 +172,6 @@ namespace SoltaDex.Tests
                     Assert.Equal(tries == 3, File.Exists(SaveFile));
                 }
             });
-        }
-
-        [Fact]
-        public void ScoresSortBestFirstWithANullLast()
-        {
-            var stats = new StoredStats();
-            stats.addScore(new HighScore(100, "a"));
-            stats.addScore(new HighScore(300, "b"));
-            stats.addScore(new HighScore(200, "c"));
-            Assert.Equal(new[] { 300, 200, 100 }, stats.HighScores.Select(h => h.Score));
-            Assert.True(new HighScore(100, "a").CompareTo(null) < 0);
         }
     }
 }

@@ -89,7 +89,7 @@ namespace TalbeRix.Storage
         public int CompareTo(object obj)
         {
             if (obj == null)
-                return -1;
+                return 1;
 
             HighScore otherScore = obj as HighScore;
 
