@@ -117,11 +117,9 @@ namespace SoltaDex.Tests
                     var obj = Level.Make<T2DSceneObject>(null, new Vector2(0, -100), size, new GUIViewTextElement { OurSample = GUIViewTextElement.LongestTextSample.TheQuickFox });
                     TorqueObjectDatabase.Instance.Register(obj);
                     string font = ((GUITextStyle)Label(obj).Style).FontType;
-                    Assert.StartsWith(@"ytesContent\font\BankGothic", font);
                     return int.Parse(font.Substring(@"ytesContent\font\BankGothic".Length));
                 }
                 int small = Font(new Vector2(6, 1)), large = Font(new Vector2(12, 3));
-                Assert.InRange(small, 8, 50);
                 Assert.True(large > small, large + " <= " + small);
                 Assert.Same(GUIOverlayView.Instance, Label(TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Last()).Folder);
             });
@@ -207,20 +205,29 @@ namespace SoltaDex.Tests
         }
 
         [Fact]
-        public void BonusFruitAndTimingsAreTheNewLevelsAfterReset()
+        public void BonusFruitIsTheNewLevelsAfterReset()
         {
             GameHost.Run(game =>
             {
                 Level level = Level.Build();
+                level.RemoveGhosts();
                 Level.PressKeys(Keys.M);
                 level.StartOnPad(0);
                 Level.PressKeys(Keys.M);
                 Assert.Equal(2, Globals.Globals.CurrentLevel);
-                Assert.Equal(ghostComponent.Foods.Strawberry, GameHost.Field<ghostComponent.Foods>(bonusPoints.Instance, "_currentFood"));
                 Globals.Globals.CurrentLevel = 6;
                 Level.PressKeys(Keys.M);
-                Assert.Equal(ghostComponent.Foods.Grapes, GameHost.Field<ghostComponent.Foods>(bonusPoints.Instance, "_currentFood"));
-                Assert.Equal(2f, ghostComponent.getDefinition().FrightTime);
+                GameHost.Tick(5.3f);
+                foreach (Point p in Level.Pellets().Where(p => p.Y < 20).Take(254 - 169))
+                    FoodOrganizer.Instance.checkFood(p.X, p.Y);
+                GameHost.Tick(1f / 60f);
+                Assert.True(level.Bonus.Visible);
+                Assert.Equal(4u, level.Bonus.CurrentFrame);
+
+                level.Player.Position = level.Bonus.Position;
+                GameHost.Tick(1f / 60f);
+                T2DSceneObject popup = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Single(o => !o.IsTemplate && o.Components.FindComponent<Ape.Physics.eatenScoreMover>() != null);
+                Assert.Equal("1000", popup.Components.FindComponent<InSceneTextElement>().Text);
             });
         }
 

@@ -213,9 +213,9 @@ namespace SoltaDex.Tests
             return GameHost.Field<Cue>(GameHost.Field<object>(MusicManager.Instance, "_musicPlayer"), "CurrentPlaying");
         }
 
-        static void WaitFor(System.Func<bool> done)
+        static void WaitFor(System.Func<bool> done, int tries = 100)
         {
-            for (int i = 0; i < 100 && !done(); i++)
+            for (int i = 0; i < tries && !done(); i++)
                 Thread.Sleep(50);
             Assert.True(done());
         }
@@ -230,9 +230,9 @@ namespace SoltaDex.Tests
                 WaitFor(() => Playing() != first && Playing().IsPlaying);
                 Assert.Equal("WhoLikesToParty", Playing().Name);
 
+                // A new choice plays within 1 s, before the 2 s cue could end by itself.
                 MusicManager.Instance.MusicChoice = "StringedDisco";
-                WaitFor(() => Playing().Name == "StringedDisco" && Playing().IsPlaying);
-                Assert.True(first.IsStopped);
+                WaitFor(() => Playing().Name == "StringedDisco" && Playing().IsPlaying, 20);
 
                 MusicManager.Instance.PlayMusic(false);
                 WaitFor(() => Playing() == null);

@@ -7,7 +7,16 @@ namespace RenveBex.Torque.Core
     {
         private TorqueObject _resources;
 
-        public static ResourceManager Instance { get; } = new ResourceManager();
+        static ResourceManager _instance;
+        public static ResourceManager Instance
+        {
+            get
+            {
+                if (_instance == null)
+                    _instance = new ResourceManager();
+                return _instance;
+            }
+        }
 
         /// <summary>
         /// Loads a SpriteFont through the game's content manager; the path is relative to the
