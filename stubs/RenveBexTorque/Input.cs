@@ -44,7 +44,7 @@ namespace RenveBex.Torque.Sim
 
         public void BindMove(int device, int id, MoveMapTypes type, int stick)
         {
-            // A binding repeated with the same device, id and type counts once.
+            // A move bound again with the same device, id, type and stick counts once.
             if (device >= 0 && !Moves.Exists(b => b.Device == device && b.Id == id && b.Type == type && b.Stick == stick))
                 Moves.Add(new Binding { Device = device, Id = id, Type = type, Stick = stick });
         }
