@@ -22,6 +22,12 @@ namespace SoltaDex.Tests
             return obj;
         }
 
+        /// <summary>The one registered score pop-up.</summary>
+        static T2DSceneObject PopUp()
+        {
+            return TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Single(o => !o.IsTemplate && o.Components.FindComponent<Ape.Physics.eatenScoreMover>() != null);
+        }
+
         static GUIText Label(T2DSceneObject owner)
         {
             object element = (object)owner.Components.FindComponent<InSceneTextElement>() ?? owner.Components.FindComponent<GUIViewTextElement>();
@@ -192,7 +198,7 @@ namespace SoltaDex.Tests
                 level.Player.Position = level.Bonus.Position;
                 GameHost.Tick(1f / 60f);
                 Assert.False(level.Bonus.Visible);
-                T2DSceneObject popup = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Single(o => !o.IsTemplate && o.Components.FindComponent<Ape.Physics.eatenScoreMover>() != null);
+                T2DSceneObject popup = PopUp();
                 Assert.Equal("100", popup.Components.FindComponent<InSceneTextElement>().Text);
                 Assert.False(popup.Visible);
                 float y = popup.Position.Y;
@@ -226,7 +232,7 @@ namespace SoltaDex.Tests
 
                 level.Player.Position = level.Bonus.Position;
                 GameHost.Tick(1f / 60f);
-                T2DSceneObject popup = TorqueObjectDatabase.Instance.FindObjects<T2DSceneObject>().Single(o => !o.IsTemplate && o.Components.FindComponent<Ape.Physics.eatenScoreMover>() != null);
+                T2DSceneObject popup = PopUp();
                 Assert.Equal("1000", popup.Components.FindComponent<InSceneTextElement>().Text);
             });
         }
