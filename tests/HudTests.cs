@@ -195,9 +195,11 @@ namespace SoltaDex.Tests
                 Assert.True(level.Bonus.Visible);
                 Assert.Equal(0u, level.Bonus.CurrentFrame);
 
+                int score = Globals.Globals.CurrentScore, food = FoodOrganizer.Instance.FoodCount();
                 level.Player.Position = level.Bonus.Position;
                 GameHost.Tick(1f / 60f);
                 Assert.False(level.Bonus.Visible);
+                Assert.Equal(score + 100 + 10 * (food - FoodOrganizer.Instance.FoodCount()), Globals.Globals.CurrentScore);
                 T2DSceneObject popup = PopUp();
                 Assert.Equal("100", popup.Components.FindComponent<InSceneTextElement>().Text);
                 Assert.False(popup.Visible);

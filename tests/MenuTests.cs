@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using GayPakMan.gui;
 using Lordato.Music;
+using RenveBex.Torque.GameUtil;
 using RenveBex.Torque.Sim;
 using RenveBex.Torque.XNA;
 using TalbeRix.Storage;
@@ -179,9 +180,11 @@ namespace SoltaDex.Tests
             GameHost.Run(game =>
             {
                 Play();
+                TalbeRix.Utils.SoundUtils.tempMuteSoundEffects();
                 Menus.Press(Buttons.Start, Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
                 Menus.Press(Buttons.DPadRight);
                 Assert.Equal(1f, Globals.Globals.Stats.EffectsVolume);
+                Assert.Equal(1f, CategoryVolume("Effects"));
                 Assert.NotNull(Menus.Label("Effects: 10"));
                 for (int i = 0; i < 12; i++)
                     Menus.Press(Buttons.DPadLeft);
@@ -236,6 +239,21 @@ namespace SoltaDex.Tests
 
                 MusicManager.Instance.PlayMusic(false);
                 WaitFor(() => Playing() == null);
+            });
+        }
+
+        [Fact]
+        public void AWispPlaysToItsEndThenTheMusicComesBack()
+        {
+            GameHost.Run(game =>
+            {
+                WaitFor(() => Playing() != null && Playing().IsPlaying);
+                SoundManager.Instance.RegisterSoundGroup("wisp", @"ytesContent\sound\music.xwb", @"ytesContent\sound\music.xsb");
+                MusicManager.Instance.playWisp("StringedDisco");
+                Cue wisp = Playing();
+                Thread.Sleep(1000);
+                Assert.Same(wisp, Playing());
+                WaitFor(() => Playing() != null && Playing() != wisp && Playing().Name == "WhoLikesToParty" && Playing().IsPlaying);
             });
         }
     }

@@ -83,7 +83,8 @@ namespace Lordato.Music
 
             public void PlayMusic()
             {
-                while (true)
+                // The game thread starts themes and wisps under the same lock; waiting releases it.
+                while (true) lock (this)
                 {
                     if (SoltaDex.Game1.Instance.gameOver)
                     {
@@ -97,7 +98,7 @@ namespace Lordato.Music
                             CurrentPlaying = null;
                             CurrentTheme = null;
                         }
-                        Thread.Sleep(250);
+                        Monitor.Wait(this, 250);
                         continue;
                     }
                     if (CurrentPlaying == null || CurrentPlaying.IsStopped || CurrentPlaying.IsDisposed || !CurrentPlaying.IsPlaying )
@@ -111,27 +112,38 @@ namespace Lordato.Music
                         {
                             CurrentPlaying = SoundManager.Instance.PlaySound("music", musicChoice);
                         }
-                        Thread.Sleep(250);
+                        Monitor.Wait(this, 250);
                         continue;
                     }
-                    if(musicChoice != CurrentPlaying.Name)
+                    if(CurrentPlaying != CurrentTheme && musicChoice != CurrentPlaying.Name)
                     {
+                        CurrentPlaying.Stop(AudioStopOptions.AsAuthored);
                         CurrentPlaying = SoundManager.Instance.PlaySound("music", musicChoice);
                     }
-                    Thread.Sleep(250);
+                    Monitor.Wait(this, 250);
                 }
             }
             public void playWisp(string wisp)
             {
-                CurrentPlaying = SoundManager.Instance.PlaySound("wisp", wisp);
+                lock (this)
+                {
+                    if (CurrentPlaying != null)
+                        CurrentPlaying.Stop(AudioStopOptions.AsAuthored);
+                    CurrentPlaying = SoundManager.Instance.PlaySound("wisp", wisp);
 
-                CurrentTheme = CurrentPlaying;
+                    CurrentTheme = CurrentPlaying;
+                }
             }
             public void playTheme(string theme)
             {
-                CurrentPlaying = SoundManager.Instance.PlaySound("themes", theme);
+                lock (this)
+                {
+                    if (CurrentPlaying != null)
+                        CurrentPlaying.Stop(AudioStopOptions.AsAuthored);
+                    CurrentPlaying = SoundManager.Instance.PlaySound("themes", theme);
 
-                CurrentTheme = CurrentPlaying;
+                    CurrentTheme = CurrentPlaying;
+                }
 
             }
             #endregion

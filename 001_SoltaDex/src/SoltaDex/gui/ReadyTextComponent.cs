@@ -55,6 +55,11 @@ namespace SoltaDex.gui
 
                 if(readyRemaining < 0)
                 {
+                    if (_readyBackground_Actual != null)
+                    {
+                        _readyText_Actual.MarkForDelete = true;
+                        _readyBackground_Actual.MarkForDelete = true;
+                    }
                     _readyBackground_Actual = _readyBackground.Clone() as T2DSceneObject;
                     TorqueObjectDatabase.Instance.Register(_readyBackground_Actual);
 

@@ -87,6 +87,7 @@ namespace SoltaDex.map
             if (SceneObject.Visible && (Vector2.Distance(SceneObject.Position, pakController.Instance.SceneObject.Position) < 1.0f))
             {
                 SceneObject.Visible = false;
+                Globals.Globals.CurrentScore += FoodValues[_currentFood];
                 T2DSceneObject so2 = this.EatenScoreTemplate.Clone() as T2DSceneObject;
                 so2.Position = SceneObject.Position;
                 InSceneTextElement ise = so2.Components.FindComponent<InSceneTextElement>() as InSceneTextElement;

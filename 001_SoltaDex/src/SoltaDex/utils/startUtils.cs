@@ -35,8 +35,9 @@ namespace SoltaDex.utils
             }
             catch (System.Exception exc)
             {
-                // When loading fails, only the world view is reset and the method carries on, so
-                // the title screen still comes up without the scene's objects.
+                // When loading fails, the error is written out, only the world view is reset and the
+                // method carries on, so the title screen still comes up without the scene's objects.
+                Console.Error.WriteLine(exc.Message);
                 worldView();
             }
             worldView();

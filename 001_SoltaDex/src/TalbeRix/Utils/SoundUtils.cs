@@ -7,6 +7,7 @@ namespace TalbeRix.Utils
         public static void setEffectsValue()
         {
             RenveBex.Torque.XNA.TorqueEngineComponent.Instance.SFXDevice.GetCategory("Default").SetVolume(SoltaDex.Globals.Globals.Stats.EffectsVolume);
+            RenveBex.Torque.XNA.TorqueEngineComponent.Instance.SFXDevice.GetCategory("Effects").SetVolume(SoltaDex.Globals.Globals.Stats.EffectsVolume);
         }
 
         public static void setMusicValue()
