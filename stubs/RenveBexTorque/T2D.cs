@@ -10,18 +10,6 @@ using RenveBex.Torque.Materials;
 
 namespace RenveBex.Torque.T2D
 {
-    public struct intPoints
-    {
-        public int X;
-        public int Y;
-
-        public intPoints(int x, int y)
-        {
-            X = x;
-            Y = y;
-        }
-    }
-
     public interface ISceneObject2D
     {
         T2DSceneGraph SceneGraph { get; set; }
@@ -136,8 +124,8 @@ namespace RenveBex.Torque.T2D
 
     public class T2DTileObject
     {
-        public intPoints _gridPosition;
-        public intPoints GridPosition { get { return _gridPosition; } }
+        public Point _gridPosition;
+        public Point GridPosition { get { return _gridPosition; } }
         public T2DTileType TileType { get; set; }
 
         /// <summary>The tile's centre in the world, from the layer's centre, tile size and grid.</summary>
@@ -169,7 +157,7 @@ namespace RenveBex.Torque.T2D
                 _tiles = new T2DTileObject[value.X, value.Y];
                 for (int x = 0; x < value.X; x++)
                     for (int y = 0; y < value.Y; y++)
-                        _tiles[x, y] = new T2DTileObject { _gridPosition = new intPoints(x, y) };
+                        _tiles[x, y] = new T2DTileObject { _gridPosition = new Point(x, y) };
                 TileSize = _tileSize;
             }
         }

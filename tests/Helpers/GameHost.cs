@@ -141,8 +141,8 @@ namespace SoltaDex.Tests
             ghosts.ghostComponent.FrightTime = 0f;
             ghosts.ghostComponent.GhostsEaten = 0;
             ghosts.ghostComponent.BlinkysTile = null;
-            Field<List<RenveBex.Torque.T2D.intPoints>>(typeof(ghosts.slowTunnel), "_tunnel").Clear();
-            Field<List<RenveBex.Torque.T2D.intPoints>>(typeof(ghosts.blindAlley), "points").Clear();
+            Field<List<Microsoft.Xna.Framework.Point>>(typeof(ghosts.slowTunnel), "_tunnel").Clear();
+            Field<List<Microsoft.Xna.Framework.Point>>(typeof(ghosts.blindAlley), "points").Clear();
             Field<List<ghosts.blindAlley>>(typeof(ghosts.blindAlley), "alleys").Clear();
         }
     }

@@ -304,7 +304,7 @@ namespace StarterGame2D
 
         protected bool tryMoveX(Vector2 vec, Move move)
         {
-            intPoints dest = new intPoints(CurrentTile.GridPosition.X, CurrentTile.GridPosition.Y);
+            Point dest = new Point(CurrentTile.GridPosition.X, CurrentTile.GridPosition.Y);
             bool j = vec.X > -0.25f && SceneObject.Physics.Velocity.X > 1 && SoltaDex.Globals.Globals.ConstantlyMoving;
             bool k = vec.X < 0.25f && SceneObject.Physics.Velocity.X < -1 && SoltaDex.Globals.Globals.ConstantlyMoving;
             Vector2 myDir = Vector2.Zero;
@@ -359,7 +359,7 @@ namespace StarterGame2D
 
         protected bool tryMoveY(Vector2 vec, Move move)
         {
-            intPoints dest = new intPoints(CurrentTile.GridPosition.X, CurrentTile.GridPosition.Y);
+            Point dest = new Point(CurrentTile.GridPosition.X, CurrentTile.GridPosition.Y);
             bool j = vec.Y > -0.25f && SceneObject.Physics.Velocity.Y > 1 && SoltaDex.Globals.Globals.ConstantlyMoving;
             bool k = vec.Y < 0.25f && SceneObject.Physics.Velocity.Y < -1 && SoltaDex.Globals.Globals.ConstantlyMoving;
             Vector2 myDir = Vector2.Zero;

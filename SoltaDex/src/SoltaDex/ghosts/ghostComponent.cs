@@ -1234,7 +1234,7 @@ namespace SoltaDex.ghosts
                             Left = true;
 					}
 					//Check up
-					if(entireMap.Instance.isLegalSquare(gc.TargetTile.GridPosition.X, gc.TargetTile.GridPosition.Y-1) && !blindAlley.isBlindAlley(new intPoints(gc.TargetTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-1)) && !Epsilon.VectorIsZero(outgoingDir + new Vector2(0,-1)))
+					if(entireMap.Instance.isLegalSquare(gc.TargetTile.GridPosition.X, gc.TargetTile.GridPosition.Y-1) && !blindAlley.isBlindAlley(new Point(gc.TargetTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-1)) && !Epsilon.VectorIsZero(outgoingDir + new Vector2(0,-1)))
                         Up = true;
 					
 					//Check down
@@ -1329,7 +1329,7 @@ namespace SoltaDex.ghosts
 					}
 					//Check up
 					if(entireMap.Instance.isLegalSquare(gc.TargetTile.GridPosition.X, gc.TargetTile.GridPosition.Y-1) && 
-					   !blindAlley.isBlindAlley(new intPoints(gc.TargetTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-1)) && 
+					   !blindAlley.isBlindAlley(new Point(gc.TargetTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-1)) && 
 					   !Epsilon.VectorIsZero(outgoingDir + new Vector2(0,-1)))
                         Up = true;
 					

@@ -27,7 +27,7 @@ namespace SoltaDex.ghosts
     {
         private static slowTunnel _right;
         private static slowTunnel _left;
-        private static List<intPoints> _tunnel = new List<intPoints>();
+        private static List<Point> _tunnel = new List<Point>();
 
         private bool _leftTunnel;
         private bool _rightTunnel;
@@ -56,29 +56,29 @@ namespace SoltaDex.ghosts
         /// the right at column 22, the list holds columns 22 to 27 and 5 down to 0 on row 14. Both
         /// markers must be registered, or the first call fails on a null marker.
         /// </summary>
-        public static bool isTunnel(intPoints _intPoints)
+        public static bool isTunnel(Point gridPosition)
         {
             if (_tunnel.Count <= 0)
             {
-                intPoints _topRow = MapComponent.Instance.getClosestTile(_left.SceneObject.Position).GridPosition;
-                intPoints _bottomRow = MapComponent.Instance.getClosestTile(_right.SceneObject.Position).GridPosition;
+                Point _topRow = MapComponent.Instance.getClosestTile(_left.SceneObject.Position).GridPosition;
+                Point _bottomRow = MapComponent.Instance.getClosestTile(_right.SceneObject.Position).GridPosition;
 
                 for (int x = _bottomRow.X; x <= (28 - 1); x++)
                 {
-                    _tunnel.Add(new intPoints(x, _topRow.Y));
+                    _tunnel.Add(new Point(x, _topRow.Y));
                     
                 }
                 for (int x = _topRow.X; x >= 0; x--)
                 {
-                    _tunnel.Add(new intPoints(x, _topRow.Y));
+                    _tunnel.Add(new Point(x, _topRow.Y));
                  
                 }
             }
 
             // Linear search comparing X and Y of each stored tile with the query.
-            foreach (intPoints p in _tunnel)
+            foreach (Point p in _tunnel)
             {
-                if (p.X == _intPoints.X && p.Y == _intPoints.Y)
+                if (p.X == gridPosition.X && p.Y == gridPosition.Y)
                 {
                     return true;
                 }
@@ -133,14 +133,14 @@ namespace SoltaDex.ghosts
         /// Holds at most four alleys; _OnRegister ignores any registrations beyond that.
         /// </summary>
         private static List<blindAlley> alleys = new List<blindAlley>();
-        private static List<intPoints> points = new List<intPoints>();
+        private static List<Point> points = new List<Point>();
 
         public T2DSceneObject SceneObject
         {
             get { return Owner as T2DSceneObject; }
         }
 
-        public static bool isBlindAlley(intPoints _intPoints)
+        public static bool isBlindAlley(Point gridPosition)
         {
             // Tiles are taken from the recorded alleys while fewer than four points are stored.
             // Each alley maps to the grid position of its nearest tile.
@@ -151,9 +151,9 @@ namespace SoltaDex.ghosts
                     points.Add(MapComponent.Instance.getClosestTile(b.SceneObject.Position).GridPosition);
                 }
             }
-            foreach (intPoints p in points)
+            foreach (Point p in points)
             {
-                if (p.X == _intPoints.X && p.Y == _intPoints.Y)
+                if (p.X == gridPosition.X && p.Y == gridPosition.Y)
                 {
                     return true;
                 }
