@@ -85,7 +85,7 @@ namespace SoltaDex
             SoundManager.Instance.RegisterSoundGroup("effects", @"ytesContent\sound\effects.xwb", @"ytesContent\sound\effects.xsb");
             SoundManager.Instance.RegisterSoundGroup("music", @"ytesContent\sound\music.xwb", @"ytesContent\sound\music.xsb");
 
-            Lordato.Music.MusicManager.Instance.MusicChoice = "WhoLikesToParty";
+            Lordato.Music.MusicManager.Instance.MusicChoice = Lordato.Music.MusicManager.MainMusic;
             Lordato.Music.MusicManager.Instance.PlayMusic(true);
             utils.startUtils.titleScreen();
         }

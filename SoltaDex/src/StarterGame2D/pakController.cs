@@ -9,6 +9,7 @@ using RenveBex.Torque.Sim;
 using RenveBex.Torque.GameUtil;
 using RenveBex.Torque.MathUtil;
 using RenveBex.Torque.XNA;
+using RenveBex.Torque.Platform;
 using SoltaDex.Globals;
 using SoltaDex.map;
 using SoltaDex.ghosts;
@@ -467,20 +468,20 @@ namespace StarterGame2D
             int gamePadDevice = InputManager.Instance.FindDevice(gamePad);
             if (gamePadDevice >= 0)
             {
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.X, (MoveMapTypes)6, 0);
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.Y, (MoveMapTypes)9, 0);
-                oInputMap.BindCommand(gamePadDevice, 1024, onAPress, onARelease);
+                oInputMap.BindMove(gamePadDevice, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
+                oInputMap.BindMove(gamePadDevice, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
+                oInputMap.BindCommand(gamePadDevice, (int)XGamePadDevice.GamePadObjects.A, onAPress, onARelease);
                 oInputMap.BindCommand(gamePadDevice, (int)Buttons.A, null, null);
                 oInputMap.BindCommand(gamePadDevice, (int)Buttons.RightShoulder, null, null);
                 oInputMap.BindCommand(gamePadDevice, (int)Buttons.LeftShoulder, null, null);
                 oInputMap.BindCommand(gamePadDevice, (int)Buttons.LeftShoulder, null, null);
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadLeft, (MoveMapTypes)7, 0);
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadRight, (MoveMapTypes)8, 0);
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadUp, (MoveMapTypes)11, 0);
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadDown, (MoveMapTypes)10, 0);
+                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadLeft, MoveMapTypes.StickDigitalLeft, 0);
+                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadRight, MoveMapTypes.StickDigitalRight, 0);
+                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadUp, MoveMapTypes.StickDigitalUp, 0);
+                oInputMap.BindMove(gamePadDevice, (int)Buttons.DPadDown, MoveMapTypes.StickDigitalDown, 0);
 
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.X, (MoveMapTypes)6, 0);
-                oInputMap.BindMove(gamePadDevice, (int)Buttons.Y, (MoveMapTypes)9, 0);
+                oInputMap.BindMove(gamePadDevice, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
+                oInputMap.BindMove(gamePadDevice, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
                 if (!SoltaDex.Globals.Globals.KonamiCode || Guide.IsTrialMode)
                 {
                     oInputMap.BindCommand(gamePadDevice, (int)Buttons.B, null, null);
@@ -497,15 +498,15 @@ namespace StarterGame2D
             int keyboardDevice = InputManager.Instance.FindDevice(keyboard);
             if (keyboardDevice >= 0)
             {
-                oInputMap.BindMove(keyboardDevice, (int)Keys.Right, (MoveMapTypes)8, 0);
-                oInputMap.BindMove(keyboardDevice, (int)Keys.Left, (MoveMapTypes)7, 0);
-                oInputMap.BindMove(keyboardDevice, (int)Keys.Up, (MoveMapTypes)11, 0);
-                oInputMap.BindMove(keyboardDevice, (int)Keys.Down, (MoveMapTypes)10, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.Right, MoveMapTypes.StickDigitalRight, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.Left, MoveMapTypes.StickDigitalLeft, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.Up, MoveMapTypes.StickDigitalUp, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.Down, MoveMapTypes.StickDigitalDown, 0);
 
-                oInputMap.BindMove(keyboardDevice, (int)Keys.D, (MoveMapTypes)8, 0);
-                oInputMap.BindMove(keyboardDevice, (int)Keys.A, (MoveMapTypes)7, 0);
-                oInputMap.BindMove(keyboardDevice, (int)Keys.W, (MoveMapTypes)11, 0);
-                oInputMap.BindMove(keyboardDevice, (int)Keys.S, (MoveMapTypes)10, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.D, MoveMapTypes.StickDigitalRight, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.A, MoveMapTypes.StickDigitalLeft, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.W, MoveMapTypes.StickDigitalUp, 0);
+                oInputMap.BindMove(keyboardDevice, (int)Keys.S, MoveMapTypes.StickDigitalDown, 0);
 
                 oInputMap.BindCommand(keyboardDevice, (int)Keys.M, FoodOrganizer.Instance.beatLevel, null);
             }

@@ -404,7 +404,7 @@ namespace SoltaDex.ghosts
 							MapComponent.Instance.resetMap();
 							bonusPoints.Instance.reset();
 							currentScattter=0;
-							Lordato.Music.MusicManager.Instance.MusicChoice = "WhoLikesToParty";
+							Lordato.Music.MusicManager.Instance.MusicChoice = Lordato.Music.MusicManager.MainMusic;
                             scatterTime = getDefinition().Levels[0].scatterTime;
                             nextScatter = getDefinition().Levels[0].nextScatter;
 

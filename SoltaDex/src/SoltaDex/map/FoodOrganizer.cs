@@ -85,12 +85,12 @@ namespace SoltaDex.map
             if (foods.Count < ghosts.ghostComponent.getDefinition().Elroy2DotsLeft)
             {
                 Globals.Globals.SecondElroy = true;
-                MusicManager.Instance.MusicChoice = "StringedDisco";
+                MusicManager.Instance.MusicChoice = MusicManager.Elroy2;
             }
             else if (foods.Count < ghosts.ghostComponent.getDefinition().Elroy1DotsLeft)
             {
                 Globals.Globals.FirstElroy = true;
-                MusicManager.Instance.MusicChoice = "Ropocalypse2";
+                MusicManager.Instance.MusicChoice = MusicManager.Elroy1;
             }
             if (foods.Count == 0 && specials.Count == 0)
             {
@@ -139,7 +139,7 @@ namespace SoltaDex.map
             Globals.Globals.FirstElroy = false;
             Globals.Globals.SecondElroy = false;
             bonusPoints.Instance.reset();
-            MusicManager.Instance.MusicChoice = "WhoLikesToParty";
+            MusicManager.Instance.MusicChoice = MusicManager.MainMusic;
             EventRouter.Instance.update(LevelBeat);
         }
         #endregion //////////////////////////////////////////////////////////////////////

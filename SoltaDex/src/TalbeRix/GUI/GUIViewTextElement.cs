@@ -68,7 +68,7 @@ namespace TalbeRix.GUI
         /// included.
         /// </summary>
         [System.Xml.Serialization.XmlIgnoreAttribute]
-        public Color TextColor { get { return this.debugTextSTyle.TextColor[0]; } set { setStyle(value); } }
+        public Color TextColor { get { return this.debugTextSTyle.TextColor[CustomColor.ColorBase]; } set { setStyle(value); } }
         /// <summary>
         /// Write-only. If it is still unset at registration, the overlay view is used.
         /// </summary>
@@ -191,7 +191,7 @@ namespace TalbeRix.GUI
             {
                 debugTextSTyle.FontType = @"ytesContent\font\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), this._ourSample.ToString());
             }
-            debugTextSTyle.TextColor[0] = color;
+            debugTextSTyle.TextColor[CustomColor.ColorBase] = color;
             debugTextSTyle.SizeToText = false;
             debugTextSTyle.Alignment = this.OurJustify;
         }

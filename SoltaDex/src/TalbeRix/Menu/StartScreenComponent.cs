@@ -206,7 +206,7 @@ namespace TalbeRix.Menu
 
             init();
 
-            StorageManager.Instance.SetStorageName("SelvaRa - Storage");
+            StorageManager.Instance.SetStorageName(TalbeRix.Storage.StoredStats.StorageName);
             return true;
         }
 
