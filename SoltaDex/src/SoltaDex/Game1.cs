@@ -64,8 +64,6 @@ namespace SoltaDex
             base.BeginRun();
 
             #region High Scoring
-            TalbeRix.Storage.StoredStats tempStats = new TalbeRix.Storage.StoredStats();
-
             //Initialize some stuff just in case the storage can't be found.  The game can still function without storage.
             SoltaDex.Globals.Globals.Stats = new TalbeRix.Storage.StoredStats();
             if (SoltaDex.Globals.Globals.Stats.HighScores == null)
@@ -77,7 +75,7 @@ namespace SoltaDex
             // loaded at that point rather than here.
             EventRouter.Instance.add("DeviceNameSet", new EventRouter.eventDelegate(StorageFound));
 
-            tempStats = StorageManager.Instance.ReadData(tempStats.GetType(), "SelvaRaSave.xml") as StoredStats;
+            StorageManager.Instance.ReadData(typeof(StoredStats), "SelvaRaSave.xml");
             #endregion
 
             // Each group pairs a wave bank with its sound bank. "effects" and "music" are the
@@ -92,16 +90,14 @@ namespace SoltaDex
 
         public void StorageFound()
         {
-            TalbeRix.Storage.StoredStats StoredStatsInstance = new TalbeRix.Storage.StoredStats();
-
             // The as cast yields null when ReadData returns nothing or another type, which selects
             // the fresh-stats branch.
-            StoredStatsInstance = StorageManager.Instance.ReadData(StoredStatsInstance.GetType(), "SelvaRaSave.xml") as StoredStats;
+            StoredStats storedStats = StorageManager.Instance.ReadData(typeof(StoredStats), "SelvaRaSave.xml") as StoredStats;
 
             //Okay, so this block makes it so that if there is a save file, we get high scores out of it.
-            if (StoredStatsInstance != null)
+            if (storedStats != null)
             {
-                SoltaDex.Globals.Globals.Stats = StoredStatsInstance;
+                SoltaDex.Globals.Globals.Stats = storedStats;
             }
             else
             {

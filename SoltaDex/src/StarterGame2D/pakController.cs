@@ -25,7 +25,6 @@ namespace StarterGame2D
         private Vector2 TargetTile = Vector2.Zero;
         private Vector2 direction = Vector2.Zero;
         private Vector2 origin = Vector2.Zero;
-        private Vector2 temp = Vector2.Zero;
         [XmlIgnore]
         public bool dead = false;
         [XmlIgnore]
@@ -82,7 +81,7 @@ namespace StarterGame2D
             dead = true;
             deadTimeRemaining = 5.0f;
             var otherSprite = _deathAnimation.Clone() as T2DAnimatedSprite;
-            ((T2DSceneObject)otherSprite).Position = SceneObject.Position;
+            otherSprite.Position = SceneObject.Position;
             SceneObject.Visible = false;
             SceneObject.Position = origin;
             SceneObject.Physics.Velocity = Vector2.Zero;
@@ -251,9 +250,7 @@ namespace StarterGame2D
             }
             float normalSpeed = SoltaDex.Globals.Globals.MaxSpeed * dif;
 
-            Vector2 velocity = Vector2.Zero;
-            velocity = SceneObject.Physics.Velocity;
-            SceneObject.Physics.Velocity = Vector2.Normalize(new Vector2(velocity.X, velocity.Y));
+            SceneObject.Physics.Velocity = Vector2.Normalize(SceneObject.Physics.Velocity);
             
             SceneObject.Physics.Velocity.Normalize();
             SceneObject.Physics.Velocity *= normalSpeed;
@@ -264,8 +261,7 @@ namespace StarterGame2D
             _sceneObject.Physics.VelocityX = vec.X;
             _sceneObject.Position = new Vector2(_sceneObject.Position.X, CurrentTile.GetWorldPosition(SoltaDex.map.MapComponent.Instance.OurLayer).Y);
             _sceneObject.Physics.VelocityY = 0;
-            temp = _sceneObject.Physics.Velocity;
-            _sceneObject.Physics.Velocity = new Vector2(Vector2.Normalize(temp).X, Vector2.Normalize(temp).Y);
+            _sceneObject.Physics.Velocity = Vector2.Normalize(_sceneObject.Physics.Velocity);
             _sceneObject.Physics.Velocity.Normalize();
             _sceneObject.Physics.Velocity *= 20;
         }
@@ -275,8 +271,7 @@ namespace StarterGame2D
             _sceneObject.Physics.VelocityX = move.Sticks[0].X;
             _sceneObject.Position = new Vector2(_sceneObject.Position.X, CurrentTile.GetWorldPosition(SoltaDex.map.MapComponent.Instance.OurLayer).Y);
             _sceneObject.Physics.VelocityY = 0;
-            temp = _sceneObject.Physics.Velocity;
-            _sceneObject.Physics.Velocity = new Vector2(Vector2.Normalize(temp).X, Vector2.Normalize(temp).Y);
+            _sceneObject.Physics.Velocity = Vector2.Normalize(_sceneObject.Physics.Velocity);
             _sceneObject.Physics.Velocity.Normalize();
             _sceneObject.Physics.Velocity *= 20;
         }
@@ -286,8 +281,7 @@ namespace StarterGame2D
             _sceneObject.Physics.VelocityY = -vec.Y; //y-axis starts at the top-- have to invert
             _sceneObject.Position = new Vector2(CurrentTile.GetWorldPosition(SoltaDex.map.MapComponent.Instance.OurLayer).X, _sceneObject.Position.Y);
             _sceneObject.Physics.VelocityX = 0;
-            temp = _sceneObject.Physics.Velocity;
-            _sceneObject.Physics.Velocity = new Vector2(Vector2.Normalize(temp).X, Vector2.Normalize(temp).Y);
+            _sceneObject.Physics.Velocity = Vector2.Normalize(_sceneObject.Physics.Velocity);
             _sceneObject.Physics.Velocity.Normalize();
             _sceneObject.Physics.Velocity *= 20;
         }
@@ -297,8 +291,7 @@ namespace StarterGame2D
             _sceneObject.Physics.VelocityY = -move.Sticks[0].Y; //y-axis starts at the top-- have to invert
             _sceneObject.Position = new Vector2(CurrentTile.GetWorldPosition(SoltaDex.map.MapComponent.Instance.OurLayer).X, _sceneObject.Position.Y);
             _sceneObject.Physics.VelocityX = 0;
-            temp = _sceneObject.Physics.Velocity;
-            _sceneObject.Physics.Velocity = new Vector2(Vector2.Normalize(temp).X, Vector2.Normalize(temp).Y);
+            _sceneObject.Physics.Velocity = Vector2.Normalize(_sceneObject.Physics.Velocity);
             _sceneObject.Physics.Velocity.Normalize();
             _sceneObject.Physics.Velocity *= 20;
         }

@@ -34,7 +34,7 @@ namespace Ape.Physics
         {
             destructTime -= dt;
             if (destructTime < 0)
-                ((this.Owner as T2DSceneObject)).MarkForDelete = true;
+                Owner.MarkForDelete = true;
 
             (this.Owner as T2DSceneObject).Position +=
                 dt * new Vector2(0, -2);

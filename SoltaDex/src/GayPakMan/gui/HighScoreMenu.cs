@@ -303,7 +303,7 @@ namespace GayPakMan.gui
         
         public void onPosses()
         {
-            numPages = (int)Math.Ceiling((double)(Globals.Stats.HighScores.Count / 10.0));
+            numPages = (int)Math.Ceiling(Globals.Stats.HighScores.Count / 10.0);
             if (numPages == 0)
             {
                 numPages = 1;
@@ -380,7 +380,6 @@ namespace GayPakMan.gui
             }
 
             _highScoreInfo = _highScoreInfoTemplate.Clone() as T2DSceneObject;
-            GUIViewTextElement pageInfo = _highScoreInfo.Components.FindComponent<GUIViewTextElement>();
             TorqueObjectDatabase.Instance.Register(_highScoreInfo);
 
             _curIndex = 0;

@@ -321,8 +321,7 @@ namespace SoltaDex.ghosts
 			
             if (_eyes == null)
             {
-                T2DAnimatedSprite eyes = SceneObject.GetMountedObject("LinkPoint1") as T2DAnimatedSprite;
-                _eyes = eyes;
+                _eyes = SceneObject.GetMountedObject("LinkPoint1") as T2DAnimatedSprite;
             }
             if (Math.Abs(SceneObject.Physics.Velocity.X) > Math.Abs(SceneObject.Physics.Velocity.Y))
             {
@@ -488,10 +487,8 @@ namespace SoltaDex.ghosts
             #endregion
 
             float maxSpeed = (Globals.Globals.MaxSpeed) * speed;
-            Vector2 vTemp = Vector2.Zero;
-            vTemp = SceneObject.Physics.Velocity;
 
-            SceneObject.Physics.Velocity = Vector2.Normalize(new Vector2(vTemp.X, vTemp.Y));
+            SceneObject.Physics.Velocity = Vector2.Normalize(SceneObject.Physics.Velocity);
             SceneObject.Physics.Velocity.Normalize();
             SceneObject.Physics.Velocity *= maxSpeed;
         }
@@ -727,7 +724,7 @@ namespace SoltaDex.ghosts
 			public override void Exit(IFSMObject obj)
 			{
 				ghostComponent gc = obj as ghostComponent;
-				(gc.FightenedShell as T2DSceneObject).MarkForDelete = true;
+				gc.FightenedShell.MarkForDelete = true;
 				base.Exit(obj);
 			}
 		}
@@ -819,7 +816,7 @@ namespace SoltaDex.ghosts
 			public override void Exit(IFSMObject obj)
 			{
 				ghostComponent gc = obj as ghostComponent;
-				(gc.FightenedShell as T2DSceneObject).MarkForDelete = true;
+				gc.FightenedShell.MarkForDelete = true;
 				gc.SceneObject.Visible=true;
 				gc._eyes.Visible=true;
 				gc.BlinkCapOn = false;
@@ -1921,9 +1918,8 @@ namespace SoltaDex.ghosts
             redScatter = (TorqueObjectDatabase.Instance.FindObject("redScatter") as T2DSceneObject).Position;
 
             penExit = (TorqueObjectDatabase.Instance.FindObject("penExit") as T2DSceneObject).Position;
-            T2DAnimatedSprite eyes= (owner as T2DSceneObject).GetMountedObject("LinkPoint1") as T2DAnimatedSprite;
+            _eyes = (owner as T2DSceneObject).GetMountedObject("LinkPoint1") as T2DAnimatedSprite;
             shyMarker = TorqueObjectDatabase.Instance.FindObject("shyMarker") as T2DSceneObject;
-            _eyes = eyes;
             #endregion
 			
 			

@@ -44,8 +44,7 @@ namespace SoltaDex.map
                     {
                         if (Closest == null)
                             Closest = temp;
-                        Vector2 tempDist = ((Closest.GetWorldPosition(tileLayer) - pos));
-                        if (tempDist.Length() > (temp.GetWorldPosition(tileLayer) - pos).Length())
+                        if ((Closest.GetWorldPosition(tileLayer) - pos).Length() > (temp.GetWorldPosition(tileLayer) - pos).Length())
                             Closest = temp;
                     }
                 }

@@ -90,7 +90,7 @@ namespace SoltaDex.map
                 Globals.Globals.CurrentScore += FoodValues[_currentFood];
                 T2DSceneObject so2 = this.EatenScoreTemplate.Clone() as T2DSceneObject;
                 so2.Position = SceneObject.Position;
-                InSceneTextElement ise = so2.Components.FindComponent<InSceneTextElement>() as InSceneTextElement;
+                InSceneTextElement ise = so2.Components.FindComponent<InSceneTextElement>();
                 ise.Text = FoodValues[_currentFood].ToString();
                 TorqueObjectDatabase.Instance.Register(so2);
                 SoundManager.Instance.PlaySound("effects", "wahwah");
@@ -124,7 +124,7 @@ namespace SoltaDex.map
             (owner as T2DSceneObject).Visible = false;
             _sprite = owner as T2DAnimatedSprite;
 
-            ProcessList.Instance.AddTickCallback((TorqueObject)owner, (ITickObject)this);
+            ProcessList.Instance.AddTickCallback(owner, this);
             FoodValues.Add(ghostComponent.Foods.Cherry, 100);
             FoodValues.Add(ghostComponent.Foods.Strawberry, 300);
             FoodValues.Add(ghostComponent.Foods.Peach, 500);

@@ -37,8 +37,7 @@ namespace TalbeRix.Utils
             }
             for (int i = 9; i < 51; i++)
             {
-                Resource<SpriteFont> temp = fontDictionary[i];
-                if (temp.Instance.MeasureString(LongestString).X > targetSize.X)
+                if (fontDictionary[i].Instance.MeasureString(LongestString).X > targetSize.X)
                 {
                     return i - 1;
                 }

@@ -22,8 +22,7 @@ namespace TalbeRix.Utils
 
         public static void tempMuteSoundEffects()
         {
-            Microsoft.Xna.Framework.Audio.AudioCategory effects = RenveBex.Torque.XNA.TorqueEngineComponent.Instance.SFXDevice.GetCategory("Effects");
-            effects.SetVolume(0);
+            RenveBex.Torque.XNA.TorqueEngineComponent.Instance.SFXDevice.GetCategory("Effects").SetVolume(0);
             RenveBex.Torque.XNA.TorqueEngineComponent.Instance.SFXDevice.GetCategory("Default").SetVolume(0);
         }
     }
