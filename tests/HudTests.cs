@@ -31,7 +31,7 @@ namespace SoltaDex.Tests
         static GUIText Label(T2DSceneObject owner)
         {
             object element = (object)owner.Components.FindComponent<InSceneTextElement>() ?? owner.Components.FindComponent<GUIViewTextElement>();
-            return GameHost.Field<GUIText>(element, "_scoreText");
+            return GameHost.Field<GUIText>(element, "_guiText");
         }
 
         [Fact]

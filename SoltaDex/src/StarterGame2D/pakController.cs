@@ -80,12 +80,12 @@ namespace StarterGame2D
         {
             dead = true;
             deadTimeRemaining = 5.0f;
-            var otherSprite = _deathAnimation.Clone() as T2DAnimatedSprite;
-            otherSprite.Position = SceneObject.Position;
+            var deathSprite = _deathAnimation.Clone() as T2DAnimatedSprite;
+            deathSprite.Position = SceneObject.Position;
             SceneObject.Visible = false;
             SceneObject.Position = origin;
             SceneObject.Physics.Velocity = Vector2.Zero;
-            TorqueObjectDatabase.Instance.Register(otherSprite);
+            TorqueObjectDatabase.Instance.Register(deathSprite);
         }
 
         public void beatLevel()
@@ -231,24 +231,24 @@ namespace StarterGame2D
                 isInDotMode = true;
             }
 
-            float dif = 1.0f;
+            float speedFactor = 1.0f;
             if (isInFright && isInDotMode)
             {
-                 dif = ghostComponent.getDefinition().FrightDotSpeed;
+                 speedFactor = ghostComponent.getDefinition().FrightDotSpeed;
             }
             else if (isInFright)
             {
-                dif = ghostComponent.getDefinition().FrightSpeed;
+                speedFactor = ghostComponent.getDefinition().FrightSpeed;
             }
             else if (isInDotMode)
             {
-                 dif = ghostComponent.getDefinition().PacDotSpeed;
+                 speedFactor = ghostComponent.getDefinition().PacDotSpeed;
             }
             else
             {
-                 dif = ghostComponent.getDefinition().PacManSpeed;
+                 speedFactor = ghostComponent.getDefinition().PacManSpeed;
             }
-            float normalSpeed = SoltaDex.Globals.Globals.MaxSpeed * dif;
+            float normalSpeed = SoltaDex.Globals.Globals.MaxSpeed * speedFactor;
 
             SceneObject.Physics.Velocity = Vector2.Normalize(SceneObject.Physics.Velocity);
             
@@ -299,10 +299,10 @@ namespace StarterGame2D
         protected bool tryMoveX(Vector2 vec, Move move)
         {
             Point dest = new Point(CurrentTile.GridPosition.X, CurrentTile.GridPosition.Y);
-            bool j = vec.X > -0.25f && SceneObject.Physics.Velocity.X > 1 && SoltaDex.Globals.Globals.ConstantlyMoving;
-            bool k = vec.X < 0.25f && SceneObject.Physics.Velocity.X < -1 && SoltaDex.Globals.Globals.ConstantlyMoving;
+            bool keepGoingRight = vec.X > -0.25f && SceneObject.Physics.Velocity.X > 1 && SoltaDex.Globals.Globals.ConstantlyMoving;
+            bool keepGoingLeft = vec.X < 0.25f && SceneObject.Physics.Velocity.X < -1 && SoltaDex.Globals.Globals.ConstantlyMoving;
             Vector2 myDir = Vector2.Zero;
-            if ((vec.X > 0.25f) || j)
+            if ((vec.X > 0.25f) || keepGoingRight)
             {
                 myDir = new Vector2(1, 0);
                 dest.X++;
@@ -323,7 +323,7 @@ namespace StarterGame2D
                 }
                 return false;
             }
-            else if ((vec.X < -0.25f) || k)
+            else if ((vec.X < -0.25f) || keepGoingLeft)
             {
 
                 dest.X--;
@@ -354,11 +354,11 @@ namespace StarterGame2D
         protected bool tryMoveY(Vector2 vec, Move move)
         {
             Point dest = new Point(CurrentTile.GridPosition.X, CurrentTile.GridPosition.Y);
-            bool j = vec.Y > -0.25f && SceneObject.Physics.Velocity.Y > 1 && SoltaDex.Globals.Globals.ConstantlyMoving;
-            bool k = vec.Y < 0.25f && SceneObject.Physics.Velocity.Y < -1 && SoltaDex.Globals.Globals.ConstantlyMoving;
+            bool keepGoingDown = vec.Y > -0.25f && SceneObject.Physics.Velocity.Y > 1 && SoltaDex.Globals.Globals.ConstantlyMoving;
+            bool keepGoingUp = vec.Y < 0.25f && SceneObject.Physics.Velocity.Y < -1 && SoltaDex.Globals.Globals.ConstantlyMoving;
             Vector2 myDir = Vector2.Zero;
 
-            if ((vec.Y < -0.25f) || k)
+            if ((vec.Y < -0.25f) || keepGoingUp)
             {
                 dest.Y--;
                 myDir = new Vector2(0, 1);
@@ -375,7 +375,7 @@ namespace StarterGame2D
                 }
                 return false;
             }
-            if ((vec.Y > 0.25f) || j)
+            if ((vec.Y > 0.25f) || keepGoingDown)
             {
                 dest.Y++;
                 myDir = new Vector2(0, -1);
@@ -412,7 +412,7 @@ namespace StarterGame2D
             return true;
         }
         
-        public void resestControls()
+        public void resetControls()
         {
             _SetupInputMap(_sceneObject, SignInGlobals.PlayerId,"gamepad" + SignInGlobals.PlayerId,"keyboard");
 

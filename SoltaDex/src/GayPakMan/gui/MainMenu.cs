@@ -370,7 +370,7 @@ namespace GayPakMan.gui
         {
             // Resets the player controller's input state before unpausing, then tears the menu
             // down.
-            StarterGame2D.pakController.Instance.resestControls();
+            StarterGame2D.pakController.Instance.resetControls();
 
 
             ProcessList.Instance.IsPaused = false;

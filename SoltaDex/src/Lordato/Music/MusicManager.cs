@@ -62,9 +62,9 @@ namespace Lordato.Music
                 _musicPlayer.musicChoice = value;
             }
         }
-        public void playTheme(string character, int numStuff)
+        public void playTheme(string character, int number)
         {
-            _musicPlayer.playTheme(character + "Theme" + numStuff);
+            _musicPlayer.playTheme(character + "Theme" + number);
         }
         public void playWisp(string wisp)
         {

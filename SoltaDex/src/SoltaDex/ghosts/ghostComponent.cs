@@ -424,14 +424,14 @@ namespace SoltaDex.ghosts
                         GhostsEaten++;
 
                         Globals.Globals.CurrentScore += foodVal;
-                        T2DSceneObject temp = EatenScoreTemplate.Clone() as T2DSceneObject;
-                        temp.Position = SceneObject.Position;
+                        T2DSceneObject eatenScore = EatenScoreTemplate.Clone() as T2DSceneObject;
+                        eatenScore.Position = SceneObject.Position;
                         
 						SoundManager.Instance.PlaySound("effects","eaten");
-                        InSceneTextElement host = temp.Components.FindComponent<InSceneTextElement>();
-                        host.Text = foodVal.ToString();
+                        InSceneTextElement scoreText = eatenScore.Components.FindComponent<InSceneTextElement>();
+                        scoreText.Text = foodVal.ToString();
 
-                        TorqueObjectDatabase.Instance.Register(temp);
+                        TorqueObjectDatabase.Instance.Register(eatenScore);
                         pakController.Instance.AteGhost();
                     }
                 }
@@ -455,14 +455,14 @@ namespace SoltaDex.ghosts
             T2DTileObject p = MapComponent.Instance.getClosestTile(SceneObject.Position);
             if (p==null)
                 return;
-            bool tunlBool = false;
+            bool inTunnel = false;
             bool fright = false;
             bool elroy = Globals.Globals.FirstElroy;
             bool elroy2 = Globals.Globals.SecondElroy;
             bool eyesMode = eyesHeadingToExit;
 
             if (slowTunnel.isTunnel(p.GridPosition))
-                tunlBool = true;
+                inTunnel = true;
 
             if (FrightTime > 0)
                 fright = true;
@@ -474,7 +474,7 @@ namespace SoltaDex.ghosts
 
             if (eyesMode)
                 speed = 1.3f;
-            else if (tunlBool)
+            else if (inTunnel)
                 speed = getDefinition().GhostTunnelSpeed;
             else if (fright)
                 speed = getDefinition().FrightGhostSpeed;
@@ -603,11 +603,11 @@ namespace SoltaDex.ghosts
             {
 				if(gc.TargetTile==null)
 					return;
-				Vector2 s;
-				s = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
+				Vector2 targetPosition;
+				targetPosition = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
 				Vector2 incomingDir;
 				Vector2 outgoingDir;
-				incomingDir = gc.SceneObject.Position - s;
+				incomingDir = gc.SceneObject.Position - targetPosition;
 				incomingDir.Normalize();
 				outgoingDir = gc.SceneObject.Physics.Velocity;
 				outgoingDir.Normalize();
@@ -687,27 +687,27 @@ namespace SoltaDex.ghosts
                 if(past)
                 {
                     Vector2 playerPos = new Vector2(pakController.Instance.CurrentTile.GridPosition.X, pakController.Instance.CurrentTile.GridPosition.Y);
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 bob = targetPok - playerPos;
-                        if (bob.Length() < (v - playerPos).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - playerPos;
+                        if (bestOffset.Length() < (v - playerPos).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -755,27 +755,27 @@ namespace SoltaDex.ghosts
                 if (past)
                 {
                     Vector2 playerPos = new Vector2(pakController.Instance.CurrentTile.GridPosition.X, pakController.Instance.CurrentTile.GridPosition.Y);
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 bob = targetPok - playerPos;
-                        if (bob.Length() < (v - playerPos).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - playerPos;
+                        if (bestOffset.Length() < (v - playerPos).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1195,11 +1195,11 @@ namespace SoltaDex.ghosts
 			}
             public override void update(float dt, ghostComponent gc)
             {
-                Vector2 s;
-                s = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
+                Vector2 targetPosition;
+                targetPosition = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
 				Vector2 incomingDir;
 				Vector2 outgoingDir;
-				incomingDir = gc.SceneObject.Position - s;
+				incomingDir = gc.SceneObject.Position - targetPosition;
 				incomingDir.Normalize();
 				outgoingDir = gc.SceneObject.Physics.Velocity;
 				outgoingDir.Normalize();
@@ -1289,11 +1289,11 @@ namespace SoltaDex.ghosts
             }
 			public override void update(float dt, ghostComponent gc)
             {
-                Vector2 s;
-                s = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
+                Vector2 targetPosition;
+                targetPosition = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
 				Vector2 incomingDir;
 				Vector2 outgoingDir;
-				incomingDir = gc.SceneObject.Position - s;
+				incomingDir = gc.SceneObject.Position - targetPosition;
 				incomingDir.Normalize();
 				outgoingDir = gc.SceneObject.Physics.Velocity;
 				outgoingDir.Normalize();
@@ -1367,27 +1367,27 @@ namespace SoltaDex.ghosts
                     PacDirection *= 3f;
 					PacRotation *= 3f;
                     Vector2 playerPos = new Vector2(pakController.Instance.CurrentTile.GridPosition.X + PacRotation.X, pakController.Instance.CurrentTile.GridPosition.Y + PacRotation.Y);
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-						Vector2 bob=targetPok-playerPos;
-                        if (bob.Length() > (v - playerPos).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+						Vector2 bestOffset=bestSquare-playerPos;
+                        if (bestOffset.Length() > (v - playerPos).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1415,27 +1415,27 @@ namespace SoltaDex.ghosts
                 base.update(dt, gc);
                 if(past)
                 {
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp6 = targetPok - gc.pinkScatter;
-                        if (temp6.Length() > (v - gc.pinkScatter).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - gc.pinkScatter;
+                        if (bestOffset.Length() > (v - gc.pinkScatter).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1460,27 +1460,27 @@ namespace SoltaDex.ghosts
                 if(past)
                 {
                     Vector2 playerPos = new Vector2(pakController.Instance.CurrentTile.GridPosition.X, pakController.Instance.CurrentTile.GridPosition.Y);
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp4 = (targetPok - playerPos);
-                        if (temp4.Length() > (v - playerPos).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = (bestSquare - playerPos);
+                        if (bestOffset.Length() > (v - playerPos).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1503,27 +1503,27 @@ namespace SoltaDex.ghosts
                 base.update(dt, gc);
                 if(past)
                 {
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp4 = targetPok - gc.redScatter;
-                        if (temp4.Length() > (v - gc.redScatter).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - gc.redScatter;
+                        if (bestOffset.Length() > (v - gc.redScatter).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1548,10 +1548,10 @@ namespace SoltaDex.ghosts
                 base.update(dt, gc);
                 if(past)
                 {
-                    Vector2 playerPos = new Vector2(MapComponent.Instance.getClosestTile(gc.SceneObject.Position).GridPosition.X, MapComponent.Instance.getClosestTile(gc.SceneObject.Position).GridPosition.Y);
-                    Vector2 playaPos = new Vector2(pakController.Instance.CurrentTile.GridPosition.X, pakController.Instance.CurrentTile.GridPosition.Y);
+                    Vector2 ghostPos = new Vector2(MapComponent.Instance.getClosestTile(gc.SceneObject.Position).GridPosition.X, MapComponent.Instance.getClosestTile(gc.SceneObject.Position).GridPosition.Y);
+                    Vector2 playerPos = new Vector2(pakController.Instance.CurrentTile.GridPosition.X, pakController.Instance.CurrentTile.GridPosition.Y);
                     Vector2 chaseTarget = Vector2.Zero;
-                    if((playerPos-playaPos).Length()>8f)
+                    if((ghostPos-playerPos).Length()>8f)
                         {
 
                             chaseTarget = new Vector2(ghostComponent.BlinkysTile.GridPosition.X, ghostComponent.BlinkysTile.GridPosition.Y);
@@ -1561,15 +1561,15 @@ namespace SoltaDex.ghosts
                             chaseTarget = gc.orangeScatter;
                         }
 
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp5 = targetPok - chaseTarget;
-                        if (temp5.Length() > (v - chaseTarget).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - chaseTarget;
+                        if (bestOffset.Length() > (v - chaseTarget).Length())
+                            bestSquare = v;
                     }
 					
 					if (legalTargetSquares.Count <= 0)
@@ -1577,12 +1577,12 @@ namespace SoltaDex.ghosts
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1606,27 +1606,27 @@ namespace SoltaDex.ghosts
                 base.update(dt, gc);
                 if(past)
                 {
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp4 = targetPok - gc.orangeScatter;
-                        if (temp4.Length() > (v - gc.orangeScatter).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - gc.orangeScatter;
+                        if (bestOffset.Length() > (v - gc.orangeScatter).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1651,40 +1651,40 @@ namespace SoltaDex.ghosts
                 base.update(dt, gc);
                 if(past)
                 {
-                    Vector2 playerPos = Vector2.Zero;
+                    Vector2 chaseTarget = Vector2.Zero;
                         
-                        Vector2 playaRotation = T2DVectorUtil.VectorFromAngle(StarterGame2D.pakController.Instance.SceneObject.Rotation+90f);
-						playaRotation.Normalize();
-                        playaRotation *= 2f;
-                        Vector2 playa = new Vector2(StarterGame2D.pakController.Instance.CurrentTile.GridPosition.X + playaRotation.X, StarterGame2D.pakController.Instance.CurrentTile.GridPosition.Y + playaRotation.Y);
+                        Vector2 playerRotation = T2DVectorUtil.VectorFromAngle(StarterGame2D.pakController.Instance.SceneObject.Rotation+90f);
+						playerRotation.Normalize();
+                        playerRotation *= 2f;
+                        Vector2 playerAhead = new Vector2(StarterGame2D.pakController.Instance.CurrentTile.GridPosition.X + playerRotation.X, StarterGame2D.pakController.Instance.CurrentTile.GridPosition.Y + playerRotation.Y);
                         Vector2 blinky = new Vector2(ghostComponent.BlinkysTile.GridPosition.X, ghostComponent.BlinkysTile.GridPosition.Y);
-                        Vector2 vect = playa - blinky;
+                        Vector2 vect = playerAhead - blinky;
 						vect*=2f;
                         blinky+=vect;
                         
-                        playerPos = blinky;
+                        chaseTarget = blinky;
 
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp5 = targetPok - playerPos;
-                        if (temp5.Length() > (v - playerPos).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - chaseTarget;
+                        if (bestOffset.Length() > (v - chaseTarget).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1707,27 +1707,27 @@ namespace SoltaDex.ghosts
                 base.update(dt, gc);
                 if(past)
                 {
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp4 = targetPok - gc.cyanScatter;
-                        if (temp4.Length() > (v - gc.cyanScatter).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - gc.cyanScatter;
+                        if (bestOffset.Length() > (v - gc.cyanScatter).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;
@@ -1788,8 +1788,8 @@ namespace SoltaDex.ghosts
             }
             public override void update(float dt, ghostComponent gc)
             {
-                Vector2 penv = gc.SceneObject.Position - gc.penExit;
-                if(penv.Length()<0.5f)
+                Vector2 toPenExit = gc.SceneObject.Position - gc.penExit;
+                if(toPenExit.Length()<0.5f)
                 {
                     gc.eyesHeadingToExit = false;
                     return;
@@ -1797,11 +1797,11 @@ namespace SoltaDex.ghosts
 				if(gc.TargetTile==null)
 					return;
 
-                Vector2 s;
-                s = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
+                Vector2 targetPosition;
+                targetPosition = gc.TargetTile.GetWorldPosition(MapComponent.Instance.OurLayer);
 				Vector2 incomingDir;
 				Vector2 outgoingDir;
-				incomingDir = gc.SceneObject.Position - s;
+				incomingDir = gc.SceneObject.Position - targetPosition;
 				incomingDir.Normalize();
 				outgoingDir = gc.SceneObject.Physics.Velocity;
 				outgoingDir.Normalize();
@@ -1858,27 +1858,27 @@ namespace SoltaDex.ghosts
                         penPos = new Vector2(MapComponent.Instance.getClosestTile(gc.penExit)._gridPosition.X, MapComponent.Instance.getClosestTile(gc.penExit)._gridPosition.Y);
                     else
                         return;
-                    Vector2 targetPok = Vector2.Zero;
+                    Vector2 bestSquare = Vector2.Zero;
 
                     foreach (Vector2 v in legalTargetSquares)
                     {
-                        if (targetPok == Vector2.Zero)
-                            targetPok = v;
-                        Vector2 temp4 = targetPok - penPos;
-                        if (temp4.Length() > (v - penPos).Length())
-                            targetPok = v;
+                        if (bestSquare == Vector2.Zero)
+                            bestSquare = v;
+                        Vector2 bestOffset = bestSquare - penPos;
+                        if (bestOffset.Length() > (v - penPos).Length())
+                            bestSquare = v;
                     }
 					if (legalTargetSquares.Count <= 0)
                 	{
                 	    setToWarp(gc);
                 	    return;
                 	}
-					T2DTileObject temp = gc.TargetTile;
-					gc.CurrentTile=temp;
-					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
+					T2DTileObject reachedTile = gc.TargetTile;
+					gc.CurrentTile=reachedTile;
+					gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
 					if(gc.TargetTile==null)
-						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)targetPok.X, (int)targetPok.Y);
-					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-temp.GridPosition.X ,gc.TargetTile.GridPosition.Y-temp.GridPosition.Y);
+						gc.TargetTile = MapComponent.Instance.getTileByGridCoord((int)bestSquare.X, (int)bestSquare.Y);
+					Vector2 newDir = new Vector2(gc.TargetTile.GridPosition.X-reachedTile.GridPosition.X ,gc.TargetTile.GridPosition.Y-reachedTile.GridPosition.Y);
 					newDir.Normalize();
 					newDir*=10f;
 					gc.SceneObject.Physics.Velocity=newDir;

@@ -60,17 +60,17 @@ namespace SoltaDex.ghosts
         {
             if (_tunnel.Count <= 0)
             {
-                Point _topRow = MapComponent.Instance.getClosestTile(_left.SceneObject.Position).GridPosition;
-                Point _bottomRow = MapComponent.Instance.getClosestTile(_right.SceneObject.Position).GridPosition;
+                Point leftEnd = MapComponent.Instance.getClosestTile(_left.SceneObject.Position).GridPosition;
+                Point rightEnd = MapComponent.Instance.getClosestTile(_right.SceneObject.Position).GridPosition;
 
-                for (int x = _bottomRow.X; x <= (28 - 1); x++)
+                for (int x = rightEnd.X; x <= (28 - 1); x++)
                 {
-                    _tunnel.Add(new Point(x, _topRow.Y));
+                    _tunnel.Add(new Point(x, leftEnd.Y));
                     
                 }
-                for (int x = _topRow.X; x >= 0; x--)
+                for (int x = leftEnd.X; x >= 0; x--)
                 {
-                    _tunnel.Add(new Point(x, _topRow.Y));
+                    _tunnel.Add(new Point(x, leftEnd.Y));
                  
                 }
             }

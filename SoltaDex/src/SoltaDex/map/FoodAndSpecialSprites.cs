@@ -27,7 +27,7 @@ namespace SoltaDex.map
             return tileLayer.GetTileByGridCoords(x, y);
         }
 
-        public void makeFoodVisibile(int x, int y)
+        public void makeFoodVisible(int x, int y)
         {
             getTileByGridCoord(x, y).TileType = _foodType;
             tileLayer.setToRenderDirty();

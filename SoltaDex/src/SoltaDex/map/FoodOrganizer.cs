@@ -57,7 +57,7 @@ namespace SoltaDex.map
         {
             if(FoodAndSpecialSprites.Instance != null)
             {
-                FoodAndSpecialSprites.Instance.makeFoodVisibile(x,y);
+                FoodAndSpecialSprites.Instance.makeFoodVisible(x,y);
             }
             foods.Add(x * 100 + y, new T2DStaticSprite());
 

@@ -22,8 +22,8 @@ namespace SoltaDex.map
     {
         protected Dictionary<ghostComponent.Foods, int> FoodValues = new Dictionary<ghostComponent.Foods, int>();
         protected Dictionary<ghostComponent.Foods, uint> FoodFrames = new Dictionary<ghostComponent.Foods, uint>();
-        private const int firstFoodTime = 70;
-        private const int secondFoodTime = 170;
+        private const int secondFoodDotsLeft = 70;
+        private const int firstFoodDotsLeft = 170;
         private Boolean madeFood1 = false;
         private Boolean madeFood2 = false;
         private float _foodDuration = 0;
@@ -63,7 +63,7 @@ namespace SoltaDex.map
                 if (_foodDuration < 0)
                     this.SceneObject.Visible = false;
             }
-            if (FoodOrganizer.Instance.FoodCount() < firstFoodTime)
+            if (FoodOrganizer.Instance.FoodCount() < secondFoodDotsLeft)
             {
                 if (!madeFood2)
                 {
@@ -73,7 +73,7 @@ namespace SoltaDex.map
                     _foodDuration = TorqueUtil.GetFastRandomFloat(9.0f,10.0f);
                 }
                 
-            }else if(FoodOrganizer.Instance.FoodCount() < secondFoodTime)
+            }else if(FoodOrganizer.Instance.FoodCount() < firstFoodDotsLeft)
             {
                 if (!madeFood1)
                 {
@@ -88,11 +88,11 @@ namespace SoltaDex.map
             {
                 SceneObject.Visible = false;
                 Globals.Globals.CurrentScore += FoodValues[_currentFood];
-                T2DSceneObject so2 = this.EatenScoreTemplate.Clone() as T2DSceneObject;
-                so2.Position = SceneObject.Position;
-                InSceneTextElement ise = so2.Components.FindComponent<InSceneTextElement>();
-                ise.Text = FoodValues[_currentFood].ToString();
-                TorqueObjectDatabase.Instance.Register(so2);
+                T2DSceneObject eatenScore = this.EatenScoreTemplate.Clone() as T2DSceneObject;
+                eatenScore.Position = SceneObject.Position;
+                InSceneTextElement scoreText = eatenScore.Components.FindComponent<InSceneTextElement>();
+                scoreText.Text = FoodValues[_currentFood].ToString();
+                TorqueObjectDatabase.Instance.Register(eatenScore);
                 SoundManager.Instance.PlaySound("effects", "wahwah");
             }
 

@@ -43,7 +43,7 @@ namespace TalbeRix.GUI
             None
         }
 
-        GUIText _scoreText;
+        GUIText _guiText;
         string _text = "";
         LongestTextSample _ourSample;
         TextAlignment _justify;
@@ -56,7 +56,7 @@ namespace TalbeRix.GUI
         Vector2 lastPosition = Vector2.Zero;
         Color _textColor = Color.Black;
 
-        GUITextStyle debugTextSTyle = new GUITextStyle();
+        GUITextStyle textStyle = new GUITextStyle();
 
         public T2DSceneObject SceneObject { get { return Owner as T2DSceneObject; } }
 
@@ -68,7 +68,7 @@ namespace TalbeRix.GUI
         /// included.
         /// </summary>
         [System.Xml.Serialization.XmlIgnoreAttribute]
-        public Color TextColor { get { return this.debugTextSTyle.TextColor[CustomColor.ColorBase]; } set { setStyle(value); } }
+        public Color TextColor { get { return this.textStyle.TextColor[CustomColor.ColorBase]; } set { setStyle(value); } }
         /// <summary>
         /// Write-only. If it is still unset at registration, the overlay view is used.
         /// </summary>
@@ -83,24 +83,24 @@ namespace TalbeRix.GUI
                 // Off-canvas check: with a canvas width of 1280, a label at x 1200 with width 100
                 // reaches 1300, so it is moved into an empty folder and not drawn. Once it is back
                 // inside, it rejoins the view.
-                if ((_scoreText.Position.X + _scoreText.Size.X > GUICanvas.Instance.Area.X) ||
-                    (_scoreText.Position.X < 0) ||
-                    (_scoreText.Position.Y < 0) ||
-                    (_scoreText.Position.Y + _scoreText.Size.Y > GUICanvas.Instance.Area.Y))
+                if ((_guiText.Position.X + _guiText.Size.X > GUICanvas.Instance.Area.X) ||
+                    (_guiText.Position.X < 0) ||
+                    (_guiText.Position.Y < 0) ||
+                    (_guiText.Position.Y + _guiText.Size.Y > GUICanvas.Instance.Area.Y))
                 {
-                    _scoreText.Folder = new RenveBex.Torque.Core.TorqueFolder();
+                    _guiText.Folder = new RenveBex.Torque.Core.TorqueFolder();
                     //If the object is out of view, then no sense in drawing it.
                 }
                 else
                 {
-                    _scoreText.Folder = _currentView;
-                    _currentView.PushObjectToBack(_scoreText);
+                    _guiText.Folder = _currentView;
+                    _currentView.PushObjectToBack(_guiText);
                 }
             }
             // Text changes are picked up here, one tick later, rather than in the setter.
-            if (_scoreText.Text != _text)
+            if (_guiText.Text != _text)
             {
-                _scoreText.Text = _text;
+                _guiText.Text = _text;
             }
         }
         public virtual void InterpolateTick(float k)
@@ -126,9 +126,9 @@ namespace TalbeRix.GUI
             // The label's top-left corner is the owner's center minus half its size. For example,
             // center (10, 10) with size (4, 2) gives (8, 9) before conversion to screen
             // coordinates.
-            _scoreText.Position = (_currentView.toScreenCoordinates(SceneObject.Position - (SceneObject.Size / 2f)));
+            _guiText.Position = (_currentView.toScreenCoordinates(SceneObject.Position - (SceneObject.Size / 2f)));
             lastPosition = vec;
-            _currentView.PushObjectToBack(_scoreText);
+            _currentView.PushObjectToBack(_guiText);
         }
 
         public void setSelected(bool selected)
@@ -149,31 +149,31 @@ namespace TalbeRix.GUI
         {
             // A label left over from an earlier registration is detached by giving it an empty
             // folder.
-            if (_scoreText != null)
+            if (_guiText != null)
             {
-                _scoreText.Folder = new TorqueFolder();
+                _guiText.Folder = new TorqueFolder();
             }
-            _scoreText = new GUIText();
+            _guiText = new GUIText();
 
             SceneObject.Visible = false;
             SceneObject.Layer = 30;
-            _scoreText = new GUIText();
+            _guiText = new GUIText();
             setStyle(Color.HotPink);
-            _scoreText.Style = debugTextSTyle;
+            _guiText.Style = textStyle;
 
 
             if (_currentView == null)
             {
                 _currentView = GUIOverlayView.Instance;
             }
-            _scoreText.Folder = _currentView;
+            _guiText.Folder = _currentView;
             // Size and position are converted from the owner's world values into the chosen view's
             // screen space.
-            _scoreText.Size = _currentView.toScreenSize(SceneObject.Size);
-            _scoreText.Position = _currentView.toScreenCoordinates(SceneObject.Position - (SceneObject.Size / 2f));
-            _scoreText.Visible = true;
-            _scoreText.Text = Text;
-            _currentView.PushObjectToBack(_scoreText);
+            _guiText.Size = _currentView.toScreenSize(SceneObject.Size);
+            _guiText.Position = _currentView.toScreenCoordinates(SceneObject.Position - (SceneObject.Size / 2f));
+            _guiText.Visible = true;
+            _guiText.Text = Text;
+            _currentView.PushObjectToBack(_guiText);
 
 
             RenveBex.Torque.Sim.ProcessList.Instance.AddTickCallback(SceneObject, this);
@@ -185,15 +185,15 @@ namespace TalbeRix.GUI
             // owner's screen size and either the sample name or the text itself.
             if (_ourSample == LongestTextSample.None)
             {
-                debugTextSTyle.FontType = @"ytesContent\font\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), this._text);
+                textStyle.FontType = @"ytesContent\font\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), this._text);
             }
             else
             {
-                debugTextSTyle.FontType = @"ytesContent\font\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), this._ourSample.ToString());
+                textStyle.FontType = @"ytesContent\font\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), this._ourSample.ToString());
             }
-            debugTextSTyle.TextColor[CustomColor.ColorBase] = color;
-            debugTextSTyle.SizeToText = false;
-            debugTextSTyle.Alignment = this.OurJustify;
+            textStyle.TextColor[CustomColor.ColorBase] = color;
+            textStyle.SizeToText = false;
+            textStyle.Alignment = this.OurJustify;
         }
 
         protected override bool _OnRegister(TorqueObject owner)
@@ -209,7 +209,7 @@ namespace TalbeRix.GUI
         {
             // Detaches the label from its view and removes the owner from the process list so its
             // ticks stop.
-            _scoreText.Folder = new TorqueFolder();
+            _guiText.Folder = new TorqueFolder();
 
             if (Owner != null)
                 ProcessList.Instance.RemoveObject(Owner);

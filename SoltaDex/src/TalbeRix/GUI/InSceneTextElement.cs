@@ -29,7 +29,7 @@ namespace TalbeRix.GUI
             get { return _text; }
             set { _text = value; }
         }
-        private GUIText _scoreText;
+        private GUIText _guiText;
         private LongestTextSample _ourSample;
         private TextAlignment _justify;
         Vector2 lastPosition = Vector2.Zero;
@@ -58,14 +58,14 @@ namespace TalbeRix.GUI
         [XmlIgnore]
         public Color TextColor
         {
-            get { return debugTextSTyle.TextColor[CustomColor.ColorBase]; }
+            get { return textStyle.TextColor[CustomColor.ColorBase]; }
             set
             {
                 setStyle(value);
             }
         }
 
-        GUITextStyle debugTextSTyle = new GUITextStyle();
+        GUITextStyle textStyle = new GUITextStyle();
 
         public T2DSceneView currentView
         {
@@ -90,28 +90,28 @@ namespace TalbeRix.GUI
         {
             if(_isDebugText)
             {
-                _scoreText.Text = "";
+                _guiText.Text = "";
                 return;
             }
             if (SceneObject.Position != lastPosition)
             {
                 setPosition(SceneObject.Position);
 
-                if(_scoreText.Position.X + _scoreText.Size.X > GUICanvas.Instance.Area.X ||
-                    _scoreText.Position.X < 0 || _scoreText.Position.Y < 0 ||
-                    _scoreText.Position.Y + _scoreText.Size.Y > GUICanvas.Instance.Area.Y)
+                if(_guiText.Position.X + _guiText.Size.X > GUICanvas.Instance.Area.X ||
+                    _guiText.Position.X < 0 || _guiText.Position.Y < 0 ||
+                    _guiText.Position.Y + _guiText.Size.Y > GUICanvas.Instance.Area.Y)
                 {
-                    _scoreText.Folder = new TorqueFolder();
+                    _guiText.Folder = new TorqueFolder();
                 }
                 else
                 {
-                    _scoreText.Folder = _currentView;
-                    _currentView.PushObjectToBack(_scoreText);
+                    _guiText.Folder = _currentView;
+                    _currentView.PushObjectToBack(_guiText);
                 }
             }
 
-            if (_scoreText.Text != _text)
-                _scoreText.Text = _text;
+            if (_guiText.Text != _text)
+                _guiText.Text = _text;
         }
 
         public virtual void InterpolateTick(float k) 
@@ -128,9 +128,9 @@ namespace TalbeRix.GUI
         public void setPosition(Vector2 vec)
         {
             SceneObject.Position = vec;
-            _scoreText.Position = _currentView.toScreenCoordinates(SceneObject.Position - SceneObject.Size / 2.0f);
+            _guiText.Position = _currentView.toScreenCoordinates(SceneObject.Position - SceneObject.Size / 2.0f);
             lastPosition = vec;
-             _currentView.PushObjectToBack(_scoreText);
+             _currentView.PushObjectToBack(_guiText);
         }
         protected override bool _OnRegister(TorqueObject owner)
         {
@@ -146,25 +146,25 @@ namespace TalbeRix.GUI
         }
         public void onRegCode()
         {
-            if(_scoreText != null)
-                _scoreText.Folder = new TorqueFolder();
-            _scoreText = new GUIText();
+            if(_guiText != null)
+                _guiText.Folder = new TorqueFolder();
+            _guiText = new GUIText();
             SceneObject.Visible = false;
             SceneObject.Layer = 30;
-            _scoreText = new GUIText();
+            _guiText = new GUIText();
 
             setStyle(Color.HotPink);
-            _scoreText.Style = debugTextSTyle;
+            _guiText.Style = textStyle;
             if (_currentView == null)
             {
                 _currentView = WorldView.Instance;
             }
-            _scoreText.Folder = _currentView;
-            _scoreText.Size = _currentView.toScreenSize(SceneObject.Size);
-            _scoreText.Position = _currentView.toScreenCoordinates(SceneObject.Position - SceneObject.Size / 2.0f);
-            _scoreText.Visible = true;
-            _scoreText.Text = Text;
-            _currentView.PushObjectToBack(_scoreText);
+            _guiText.Folder = _currentView;
+            _guiText.Size = _currentView.toScreenSize(SceneObject.Size);
+            _guiText.Position = _currentView.toScreenCoordinates(SceneObject.Position - SceneObject.Size / 2.0f);
+            _guiText.Visible = true;
+            _guiText.Text = Text;
+            _currentView.PushObjectToBack(_guiText);
 
             ProcessList.Instance.AddTickCallback(SceneObject, this);
         }
@@ -172,20 +172,20 @@ namespace TalbeRix.GUI
         {
             if (_ourSample == LongestTextSample.None)
             {
-                debugTextSTyle.FontType = "ytesContent\\font\\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), _text);
+                textStyle.FontType = "ytesContent\\font\\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), _text);
             }
             else
             {
-                debugTextSTyle.FontType = "ytesContent\\font\\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), _ourSample.ToString());
+                textStyle.FontType = "ytesContent\\font\\BankGothic" + FontUtils.getBestFont(WorldView.Instance.toScreenSize(SceneObject.Size), _ourSample.ToString());
             }
-            debugTextSTyle.TextColor[CustomColor.ColorBase] = color;
-            debugTextSTyle.SizeToText = false;
-            debugTextSTyle.Alignment = OurJustify;
+            textStyle.TextColor[CustomColor.ColorBase] = color;
+            textStyle.SizeToText = false;
+            textStyle.Alignment = OurJustify;
         }
 
         protected override void _OnUnregister()
         {
-            _scoreText.Folder = new TorqueFolder();
+            _guiText.Folder = new TorqueFolder();
             if (Owner != null)
                 ProcessList.Instance.RemoveObject(Owner);
             base._OnUnregister();

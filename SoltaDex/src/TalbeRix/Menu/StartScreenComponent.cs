@@ -50,7 +50,7 @@ namespace TalbeRix.Menu
         public static StartScreenComponent Instance;
         public T2DSceneObject SceneObject => base.Owner as T2DSceneObject;
 
-        protected Dictionary<KonamiList, KonamiRegister> konamiDictoinary = new Dictionary<KonamiList, KonamiRegister>();
+        protected Dictionary<KonamiList, KonamiRegister> konamiDictionary = new Dictionary<KonamiList, KonamiRegister>();
 
         bool pressedStart =false;
 
@@ -81,83 +81,83 @@ namespace TalbeRix.Menu
         #region Kamikode stuff
         protected void up()
         {
-            if (konamiDictoinary[KonamiList.SecondUp].Activated)
+            if (konamiDictionary[KonamiList.SecondUp].Activated)
             {
                 clearKonami();
             }
-            else if (!konamiDictoinary[KonamiList.FirstUp].Activated)
+            else if (!konamiDictionary[KonamiList.FirstUp].Activated)
             {
-                konamiDictoinary[KonamiList.FirstUp].Activated = true;
+                konamiDictionary[KonamiList.FirstUp].Activated = true;
             }
             else
             {
-                konamiDictoinary[KonamiList.SecondUp].Activated = true;
+                konamiDictionary[KonamiList.SecondUp].Activated = true;
             }
         }
 
         protected void down()
         {
-            if (!konamiDictoinary[KonamiList.SecondUp].Activated)
+            if (!konamiDictionary[KonamiList.SecondUp].Activated)
             {
                 clearKonami();
             }
-            else if (konamiDictoinary[KonamiList.SecondDown].Activated)
+            else if (konamiDictionary[KonamiList.SecondDown].Activated)
             {
                 clearKonami();
             }
-            else if (!konamiDictoinary[KonamiList.FirstDown].Activated)
+            else if (!konamiDictionary[KonamiList.FirstDown].Activated)
             {
-                konamiDictoinary[KonamiList.FirstDown].Activated = true;
+                konamiDictionary[KonamiList.FirstDown].Activated = true;
             }
             else
             {
-                konamiDictoinary[KonamiList.SecondDown].Activated = true;
+                konamiDictionary[KonamiList.SecondDown].Activated = true;
             }
         }
 
         protected void left()
         {
-            if (!konamiDictoinary[KonamiList.SecondDown].Activated)
+            if (!konamiDictionary[KonamiList.SecondDown].Activated)
             {
                 clearKonami();
             }
-            else if (konamiDictoinary[KonamiList.SecondLeft].Activated)
+            else if (konamiDictionary[KonamiList.SecondLeft].Activated)
             {
                 clearKonami();
             }
-            else if (konamiDictoinary[KonamiList.FirstRight].Activated)
+            else if (konamiDictionary[KonamiList.FirstRight].Activated)
             {
-                konamiDictoinary[KonamiList.SecondLeft].Activated = true;
+                konamiDictionary[KonamiList.SecondLeft].Activated = true;
             }
             else
             {
-                konamiDictoinary[KonamiList.FirstLeft].Activated = true;
+                konamiDictionary[KonamiList.FirstLeft].Activated = true;
             }
         }
 
         protected void right()
         {
-            if (!konamiDictoinary[KonamiList.FirstLeft].Activated)
+            if (!konamiDictionary[KonamiList.FirstLeft].Activated)
             {
                 clearKonami();
             }
-            else if (konamiDictoinary[KonamiList.SecondRight].Activated)
+            else if (konamiDictionary[KonamiList.SecondRight].Activated)
             {
                 clearKonami();
             }
-            else if (konamiDictoinary[KonamiList.SecondLeft].Activated)
+            else if (konamiDictionary[KonamiList.SecondLeft].Activated)
             {
-                konamiDictoinary[KonamiList.SecondRight].Activated = true;
+                konamiDictionary[KonamiList.SecondRight].Activated = true;
             }
             else
             {
-                konamiDictoinary[KonamiList.FirstRight].Activated = true;
+                konamiDictionary[KonamiList.FirstRight].Activated = true;
             }
         }
 
         protected void b_button()
         {
-            if (!konamiDictoinary[KonamiList.SecondRight].Activated)
+            if (!konamiDictionary[KonamiList.SecondRight].Activated)
             {
                 clearKonami();
             }
@@ -170,7 +170,7 @@ namespace TalbeRix.Menu
 
         protected void clearKonami()
         {
-            foreach (KeyValuePair<KonamiList, KonamiRegister> p in konamiDictoinary)
+            foreach (KeyValuePair<KonamiList, KonamiRegister> p in konamiDictionary)
             {
                 p.Value.Activated = false;
             }
@@ -194,15 +194,15 @@ namespace TalbeRix.Menu
 
             Instance = this;
 
-            konamiDictoinary.Add(KonamiList.FirstUp   , new KonamiRegister(KonamiList.FirstUp));
-            konamiDictoinary.Add(KonamiList.SecondUp  , new KonamiRegister(KonamiList.SecondUp));
-            konamiDictoinary.Add(KonamiList.FirstDown   , new KonamiRegister(KonamiList.FirstDown));
-            konamiDictoinary.Add(KonamiList.SecondDown  , new KonamiRegister(KonamiList.SecondDown));
-            konamiDictoinary.Add(KonamiList.FirstLeft , new KonamiRegister(KonamiList.FirstLeft));
-            konamiDictoinary.Add(KonamiList.FirstRight, new KonamiRegister(KonamiList.FirstRight));
-            konamiDictoinary.Add(KonamiList.SecondLeft, new KonamiRegister(KonamiList.SecondLeft));
-            konamiDictoinary.Add(KonamiList.SecondRight, new KonamiRegister(KonamiList.SecondRight));
-            konamiDictoinary.Add(KonamiList.B_Button, new KonamiRegister(KonamiList.B_Button));
+            konamiDictionary.Add(KonamiList.FirstUp   , new KonamiRegister(KonamiList.FirstUp));
+            konamiDictionary.Add(KonamiList.SecondUp  , new KonamiRegister(KonamiList.SecondUp));
+            konamiDictionary.Add(KonamiList.FirstDown   , new KonamiRegister(KonamiList.FirstDown));
+            konamiDictionary.Add(KonamiList.SecondDown  , new KonamiRegister(KonamiList.SecondDown));
+            konamiDictionary.Add(KonamiList.FirstLeft , new KonamiRegister(KonamiList.FirstLeft));
+            konamiDictionary.Add(KonamiList.FirstRight, new KonamiRegister(KonamiList.FirstRight));
+            konamiDictionary.Add(KonamiList.SecondLeft, new KonamiRegister(KonamiList.SecondLeft));
+            konamiDictionary.Add(KonamiList.SecondRight, new KonamiRegister(KonamiList.SecondRight));
+            konamiDictionary.Add(KonamiList.B_Button, new KonamiRegister(KonamiList.B_Button));
 
             init();
 
@@ -243,46 +243,46 @@ namespace TalbeRix.Menu
 
             InputMap iMap = new InputMap();
             iMap.MoveManager = pInput;
-            int DvcId;
+            int deviceId;
             for (int i = 0; i < 4; i++)
             {
-                DvcId = InputManager.Instance.FindDevice("gamepad" + i);
+                deviceId = InputManager.Instance.FindDevice("gamepad" + i);
 
-                iMap.BindMove(DvcId, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
-                iMap.BindMove(DvcId, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Back, onPressBack, onReleaseBack);
+                iMap.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbX, MoveMapTypes.StickAnalogHorizontal, 0);
+                iMap.BindMove(deviceId, (int)XGamePadDevice.GamePadObjects.LeftThumbY, MoveMapTypes.StickAnalogVertical, 0);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Back, onPressBack, onReleaseBack);
 
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Up, null, up);
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Down, null, down);
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Left, null, left);
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Right, null, right);
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.B, onPressB, b_button);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Up, null, up);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Down, null, down);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Left, null, left);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Right, null, right);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.B, onPressB, b_button);
 
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.X, onPressX, onReleaseX);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.X, onPressX, onReleaseX);
 
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.RightShoulder, rBumperPress, rBumperRelease);
-                iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.LeftShoulder, lBumperPress, lBumperRelease);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.RightShoulder, rBumperPress, rBumperRelease);
+                iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.LeftShoulder, lBumperPress, lBumperRelease);
 
             }
 
 
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 0);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Start, onPress1, onRelease1);
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 1);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Start, onPress2, onRelease2);
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 2);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Start, onPress3, onRelease3);
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 3);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.Start, onPress4, onRelease4);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 0);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress1, onRelease1);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 1);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress2, onRelease2);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 2);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress3, onRelease3);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 3);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.Start, onPress4, onRelease4);
 
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 0);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.A, onPress1, onRelease1);
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 1);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.A, onPress2, onRelease2);
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 2);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.A, onPress3, onRelease3);
-            DvcId = InputManager.Instance.FindDevice("gamepad" + 3);
-            iMap.BindCommand(DvcId, (int)XGamePadDevice.GamePadObjects.A, onPress4, onRelease4);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 0);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.A, onPress1, onRelease1);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 1);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.A, onPress2, onRelease2);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 2);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.A, onPress3, onRelease3);
+            deviceId = InputManager.Instance.FindDevice("gamepad" + 3);
+            iMap.BindCommand(deviceId, (int)XGamePadDevice.GamePadObjects.A, onPress4, onRelease4);
 
             InputManager.Instance.PushInputMap(iMap.CloneInputMap());
 
@@ -466,7 +466,7 @@ namespace TalbeRix.Menu
                 GuideGameManager.Instance.addGamePad(device);
             }
 
-            StarterGame2D.pakController.Instance.resestControls();
+            StarterGame2D.pakController.Instance.resetControls();
 
             this._startInstructions.MarkForDelete = true;
             this.SceneObject.Visible = false;
