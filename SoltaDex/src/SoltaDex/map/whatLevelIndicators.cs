@@ -58,8 +58,8 @@ namespace SoltaDex.map
                 }
                 else
                 {
-                    int lastReplacement = lastLevel - (7 - ourIndex);
-                    _sprite.SetAnimationFrame(FoodFrames[ghostComponent.getDefinition(lastReplacement).CurrentFood]);
+                    int shownLevel = lastLevel - (7 - ourIndex);
+                    _sprite.SetAnimationFrame(FoodFrames[ghostComponent.getDefinition(shownLevel).CurrentFood]);
                     _sprite.PauseAnimation();
                 }
             }
