@@ -1918,8 +1918,8 @@ namespace SoltaDex.ghosts
             redScatter = (TorqueObjectDatabase.Instance.FindObject("redScatter") as T2DSceneObject).Position;
 
             penExit = (TorqueObjectDatabase.Instance.FindObject("penExit") as T2DSceneObject).Position;
-            _eyes = (owner as T2DSceneObject).GetMountedObject("LinkPoint1") as T2DAnimatedSprite;
             shyMarker = TorqueObjectDatabase.Instance.FindObject("shyMarker") as T2DSceneObject;
+            _eyes = (owner as T2DSceneObject).GetMountedObject("LinkPoint1") as T2DAnimatedSprite;
             #endregion
 			
 			
